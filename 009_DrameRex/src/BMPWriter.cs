@@ -159,7 +159,7 @@ namespace DrameRex
 				
 				// Folder, prefix and source name are joined, e.g. C:\out + r_ + cat gives
 				// C:\out\r_cat.bmp.
-				fullFileName = outputPath + "\\" + prependFileName + fileName + ".bmp"; 
+				fullFileName = outputPath + System.IO.Path.DirectorySeparatorChar + prependFileName + fileName + ".bmp"; 
 				
 				//Save to file
 				img.Save(fullFileName,this.currentCodec,null);

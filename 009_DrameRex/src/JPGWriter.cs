@@ -187,7 +187,7 @@ using Plugin;
 				
 				// Folder, prefix and source name are joined, e.g. C:\out + r_ + cat gives
 				// C:\out\r_cat.jpg.
-				fullFileName = outputPath + "\\" + prependFileName + fileName + ".jpg"; 
+				fullFileName = outputPath + Path.DirectorySeparatorChar + prependFileName + fileName + ".jpg"; 
 				
 				//Create an Encoder object based on the GUID
          		// for the Quality parameter category.

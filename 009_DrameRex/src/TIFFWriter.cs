@@ -190,8 +190,8 @@ using Plugin;
 			{
 				// The multipage name uses only the prefix, e.g. C:\out\r_.tif. Save builds the
 				// same name.
-				string fullFileName = outputPath + "\\" + prependFileName + ".tif"; 
-				string tempFileName = outputPath + "\\" + "temp.tmp"; 
+				string fullFileName = outputPath + Path.DirectorySeparatorChar + prependFileName + ".tif"; 
+				string tempFileName = outputPath + Path.DirectorySeparatorChar + "temp.tmp"; 
 				if (File.Exists (fullFileName))
 					File.Delete(fullFileName);
 				if (File.Exists (tempFileName))
@@ -216,8 +216,8 @@ using Plugin;
 				
 				if (isMultipage)  
 				{
-					fullFileName = outputPath + "\\" + prependFileName + ".tif"; 
-					tempFileName = outputPath + "\\" + "temp.tmp"  ; 	
+					fullFileName = outputPath + Path.DirectorySeparatorChar + prependFileName + ".tif"; 
+					tempFileName = outputPath + Path.DirectorySeparatorChar + "temp.tmp"  ; 	
 
 					//Multipage neu file da ton tai
 					if (File.Exists(fullFileName))
@@ -283,7 +283,7 @@ using Plugin;
 					myEncoderParameters.Param[0] = compressParameter;
 					
 					// In single-file mode the source name is added, e.g. C:\out\r_cat.tif.
-					fullFileName = outputPath + "\\" + prependFileName + fileName + ".tif"; 
+					fullFileName = outputPath + Path.DirectorySeparatorChar + prependFileName + fileName + ".tif"; 
 					
 					img.Save(fullFileName,currentCodec,myEncoderParameters);
 					img.Dispose();
