@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using ImageWatermark;
+using Plugin;
+using Xunit;
+
+public class ImageWatermarkTests {
+    static string MakeWatermark(int w, int h, Color c) {
+        string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, "mark.png");
+        using (var b = new Bitmap(w, h)) {
+            using (var g = Graphics.FromImage(b)) g.Clear(c);
+            b.Save(path, ImageFormat.Png);
+        }
+        return path;
+    }
+
+    [Fact]
+    public void StampsWatermarkAtBottomRightWithOffset() {
+        string mark = MakeWatermark(20, 10, Color.Red);
+        string last = null;
+        var plugin = new ImageWatermarkPlugin();
+        var panel = (ParametersPanel)plugin.GetParametersPanel(() => last = "OK", m => last = m,
+            new List<string> { "a.jpg" }, new List<string> { "a.jpg" });
+        panel.setWatermarkPath(mark);
+        panel.setOpacity(100);
+        panel.setPosition("BottomRight");
+        panel.txtOffsetX.Text = "-5";
+        panel.txtOffsetY.Text = "-3";
+        Assert.Equal("OK", last);
+
+        Parameter[] p = plugin.GetParameters();
+        string msg;
+        Assert.True(plugin.CheckParameters(p, out msg), msg);
+        var img = new Bitmap(100, 80);
+        using (var g = Graphics.FromImage(img)) g.Clear(Color.White);
+        Image result;
+        Assert.True(plugin.Execute(img, null, p, out result, out msg));
+
+        var r = (Bitmap)result;
+        // 100-20-5 = 75..94 across, 80-10-3 = 67..76 down.
+        Assert.Equal(Color.Red.ToArgb(), r.GetPixel(85, 72).ToArgb());
+        Assert.Equal(Color.Red.ToArgb(), r.GetPixel(76, 68).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), r.GetPixel(97, 72).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), r.GetPixel(85, 78).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), r.GetPixel(40, 40).ToArgb());
+    }
+
+    [Fact]
+    public void MissingWatermarkFileIsRejectedThroughOneDelegate() {
+        string missing = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "none.png");
+        int oks = 0; var errors = new List<string>();
+        var plugin = new ImageWatermarkPlugin();
+        var panel = (ParametersPanel)plugin.GetParametersPanel(() => oks++, m => errors.Add(m), null, null);
+        panel.setWatermarkPath(MakeWatermark(4, 4, Color.Red));
+        oks = 0; errors.Clear();
+
+        panel.setWatermarkPath(missing);
+        Assert.Equal(0, oks);
+        Assert.Equal(new[] { "Cannot load image " + missing }, errors);
+        string msg;
+        Assert.False(plugin.CheckParameters(plugin.GetParameters(), out msg));
+        Assert.Equal("Cannot load image " + missing, msg);
+    }
+}
