@@ -114,10 +114,10 @@ namespace AutoLevel
                 }
 
                 //Compress histogram so image don't over enhanced
-                low = low + (int)(low * 0.5);
-                // Narrowing example: a first nonzero level of 20 becomes 20 + 10 = 30, and a last
-                // nonzero level of 200 becomes 200 - 27 = 173.
-                high = high - (int)((255 - high) * 0.5);
+                low = low - (int)(low * 0.5);
+                // Widening example: a first nonzero level of 20 becomes 20 - 10 = 10, and a last
+                // nonzero level of 200 becomes 200 + 27 = 227.
+                high = high + (int)((255 - high) * 0.5);
 
                 //apply auto-level filter
                 for (int y = 0; y < bitmapData.Height; y++) //for each row
