@@ -115,7 +115,7 @@ public class WriterTests {
         Assert.Equal(new[] { file }, Directory.GetFiles(dir));
     }
 
-    [Fact(Skip = "Mono's libgdiplus 6.1 has no Image.SaveAdd (GDI+ status NotImplemented), which the append path needs")]
+    [Fact]
     public void TiffMultipageAppendsPages() {
         var w = Init<TIFFWriter>();
         string msg, file = Path.Combine(dir, "m_.tif");

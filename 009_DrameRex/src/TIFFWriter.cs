@@ -251,9 +251,9 @@ using Plugin;
 						for (int i = 1; i < framesCount; i++)
 				        {
 				            tImg.SelectActiveFrame(FrameDimension.Page, i);
-				            tImg1.SaveAdd(tImg,myEncoderParameters);
+				            saveAdd(tImg1,tImg,fullFileName,myEncoderParameters);
 				        }
-						tImg1.SaveAdd(img,myEncoderParameters);
+						saveAdd(tImg1,img,fullFileName,myEncoderParameters);
 						
 						
 						tImg1.Dispose();
@@ -296,6 +296,91 @@ using Plugin;
 			}
 			return true;
 	
+		}
+		
+		/// <summary>
+		/// Image.SaveAdd where the platform has it. Mono's libgdiplus has not, so there the page is
+		/// saved as a TIFF of its own and appended to the file that Save started.
+		/// </summary>
+		private void saveAdd(Image multipage, Image page, string fullFileName, EncoderParameters encoderParameters)
+		{
+			try
+			{
+				multipage.SaveAdd(page, encoderParameters);
+			} catch (NotImplementedException)
+			{
+				MemoryStream ms = new MemoryStream();
+				new Bitmap(page).Save(ms, currentCodec, encoderParameters);
+				appendTiff(fullFileName, ms.ToArray());
+			}
+		}
+		
+		/// <summary>
+		/// Appends the pages of a TIFF held in memory to a TIFF file of the same byte order: the
+		/// page's offsets are moved by where it lands, and the file's last directory links to it.
+		/// </summary>
+		private static void appendTiff(string fileName, byte[] page)
+		{
+			byte[] file = File.ReadAllBytes(fileName);
+			bool le = file[0] == 'I';
+			uint shift = (uint)(file.Length + (file.Length & 1));
+			uint[] typeSizes = { 0, 1, 1, 2, 4, 8, 1, 1, 2, 4, 8, 4, 8 };
+			
+			uint link = 4;
+			while (tiffRead(file, link, 4, le) != 0)
+			{
+				uint ifd = tiffRead(file, link, 4, le);
+				link = ifd + 2 + 12 * tiffRead(file, ifd, 2, le);
+			}
+			uint dir = tiffRead(page, 4, 4, le);
+			tiffWrite(file, link, dir + shift, 4, le);
+			while (dir != 0)
+			{
+				uint count = tiffRead(page, dir, 2, le);
+				for (uint e = dir + 2; e < dir + 2 + 12 * count; e += 12)
+				{
+					uint tag = tiffRead(page, e, 2, le);
+					uint type = tiffRead(page, e + 2, 2, le);
+					uint n = tiffRead(page, e + 4, 4, le);
+					uint size = type < typeSizes.Length ? typeSizes[type] : 0;
+					// Values longer than 4 bytes stand elsewhere, at an offset; strip and tile
+					// offsets (tags 273 and 324) are offsets themselves.
+					uint at = e + 8;
+					if (n * size > 4)
+					{
+						at = tiffRead(page, e + 8, 4, le);
+						tiffWrite(page, e + 8, at + shift, 4, le);
+					}
+					if (tag == 273 || tag == 324)
+						for (uint i = 0; i < n; i++, at += size)
+							tiffWrite(page, at, tiffRead(page, at, (int)size, le) + shift, (int)size, le);
+				}
+				uint next = dir + 2 + 12 * count;
+				dir = tiffRead(page, next, 4, le);
+				if (dir != 0)
+					tiffWrite(page, next, dir + shift, 4, le);
+			}
+			using (FileStream fs = File.Open(fileName, FileMode.Create))
+			{
+				fs.Write(file, 0, file.Length);
+				fs.SetLength(shift);
+				fs.Seek(shift, SeekOrigin.Begin);
+				fs.Write(page, 0, page.Length);
+			}
+		}
+		
+		private static uint tiffRead(byte[] data, uint pos, int len, bool le)
+		{
+			uint value = 0;
+			for (int i = 0; i < len; i++)
+				value |= (uint)data[pos + (le ? i : len - 1 - i)] << (8 * i);
+			return value;
+		}
+		
+		private static void tiffWrite(byte[] data, uint pos, uint value, int len, bool le)
+		{
+			for (int i = 0; i < len; i++)
+				data[pos + (le ? i : len - 1 - i)] = (byte)(value >> (8 * i));
 		}
 		
 		
