@@ -92,7 +92,7 @@ namespace MODI
 			InitializeComponent();
 			
 			// Settings and Presets.xml live in a Config folder beside the executable.
-			AppDataPath=Application.StartupPath+"\\Config";
+			AppDataPath=Application.StartupPath+Path.DirectorySeparatorChar+"Config";
 			
 			supportedImageType=new ArrayList();
 			supportedImageType.Add("jpg");
@@ -140,7 +140,7 @@ namespace MODI
 			mnu.MenuItems.Add(HelpMnu);
 			
 			Menu=mnu;
-			PresetXMLPath=AppDataPath+"\\Presets.xml";
+			PresetXMLPath=AppDataPath+Path.DirectorySeparatorChar+"Presets.xml";
 			
 			isProcessing=false;
 			imgViewer=new ImageViewer();
@@ -161,7 +161,7 @@ namespace MODI
 							// the 4-character ".dll" suffix are stripped. "C:\App\Resize.dll"
 							// becomes "Resize", which is resolved from the application base
 							// folder.
-							string strippedFileName=fileName.Substring(fileName.LastIndexOf('\\')+1);
+							string strippedFileName=fileName.Substring(fileName.LastIndexOf(Path.DirectorySeparatorChar)+1);
 							strippedFileName=strippedFileName.Substring(0,strippedFileName.Length-4);
 							asm=Assembly.Load(strippedFileName);
 							Type[] types=asm.GetTypes();
@@ -326,11 +326,11 @@ namespace MODI
 				{
 					Directory.CreateDirectory(AppDataPath);
 				}
-				if (!File.Exists(AppDataPath+"\\Presets.xml"))
+				if (!File.Exists(AppDataPath+Path.DirectorySeparatorChar+"Presets.xml"))
 				{
 					// A missing file is created with an empty presets root so the load below has
 					// something to parse.
-					File.WriteAllText(AppDataPath+"\\Presets.xml","<?xml version='1.0'?>\r\n<presets>\r\n</presets>");
+					File.WriteAllText(AppDataPath+Path.DirectorySeparatorChar+"Presets.xml","<?xml version='1.0'?>\r\n<presets>\r\n</presets>");
 				}
 				
 				//validate XML by importing schema
@@ -725,7 +725,7 @@ namespace MODI
 			// Cell order matches the grid columns: 0 is the file name, 1 the full path, 2 the
 			// thumbnail. Other code reads cells by these indexes.
 			object[] o=new object[3];
-			string fileName=fullPath.Substring(fullPath.LastIndexOf('\\')+1);
+			string fileName=fullPath.Substring(fullPath.LastIndexOf(Path.DirectorySeparatorChar)+1);
 			o[0]=fileName;
 			o[1]=fullPath;
 			o[2]=thumbnail;
@@ -1169,11 +1169,11 @@ namespace MODI
 				string curFile="";
 				string fileName="";
 				
-				// Normalises '/' to '\' and writes the result back to the box. A trailing '\' is
-				// then dropped, so "D:\out\" becomes "D:\out".
-				mainForm.txtOutputLocation.Text=mainForm.txtOutputLocation.Text.Trim().Replace('/','\\');
+				// Normalises '/' to the platform separator and writes the result back to the box. A
+				// trailing separator is then dropped, so "/tmp/out/" becomes "/tmp/out".
+				mainForm.txtOutputLocation.Text=mainForm.txtOutputLocation.Text.Trim().Replace('/',Path.DirectorySeparatorChar);
 				string outPath=mainForm.txtOutputLocation.Text.Trim();
-				if(outPath.EndsWith("\\"))
+				if(outPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
 					outPath=outPath.Substring(0,outPath.Length-1);
 				}
