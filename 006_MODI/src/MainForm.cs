@@ -639,7 +639,15 @@ namespace MODI
 					if(tmpImg.PropertyItems==null || tmpImg.PropertyItems.Length==0)
 					{
 						foreach (System.Drawing.Imaging.PropertyItem p in propertyItems){
-							tmpImg.SetPropertyItem(p);
+							try
+							{
+								tmpImg.SetPropertyItem(p);
+							}
+							catch(Exception)
+							{
+								// Mono's libgdiplus refuses property items on a bitmap made in memory, so there the
+								// metadata is dropped instead of stopping the chain.
+							}
 						}
 					}
 					else
@@ -1233,7 +1241,15 @@ namespace MODI
 								if(tempImg.PropertyItems==null || tempImg.PropertyItems.Length==0)
 								{
 									foreach (System.Drawing.Imaging.PropertyItem p in propertyItems){
-										tempImg.SetPropertyItem(p);
+										try
+										{
+											tempImg.SetPropertyItem(p);
+										}
+										catch(Exception)
+										{
+											// Mono's libgdiplus refuses property items on a bitmap made in memory, so there the
+											// metadata is dropped instead of stopping the chain.
+										}
 									}
 								}
 								else
