@@ -33,6 +33,8 @@ namespace MODI {
                 // reads the same under comma-decimal locales.
                 float version = float.Parse(sr.ReadLine(), System.Globalization.CultureInfo.InvariantCulture);
                 string updateURL = sr.ReadLine();
+                // Frees the connection; open responses would hold up later checks.
+                res.Close();
                 if(updateURL == null) updateURL = "http://downloads.example/download.php";
                 // Only a strictly greater version prompts; an equal or older one stays silent.
                 if(version > MainForm.programVersion) {
