@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using ImageWatermark;
-using Plugin;
 using Xunit;
 
 public class ImageWatermarkTests {
@@ -11,10 +10,7 @@ public class ImageWatermarkTests {
         string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
         string path = Path.Combine(dir, "mark.png");
-        using (var b = new Bitmap(w, h)) {
-            using (var g = Graphics.FromImage(b)) g.Clear(c);
-            b.Save(path, ImageFormat.Png);
-        }
+        using (var b = PluginTests.Fill(w, h, c)) b.Save(path, ImageFormat.Png);
         return path;
     }
 
@@ -32,15 +28,7 @@ public class ImageWatermarkTests {
         panel.txtOffsetY.Text = "-3";
         Assert.Equal("OK", last);
 
-        Parameter[] p = plugin.GetParameters();
-        string msg;
-        Assert.True(plugin.CheckParameters(p, out msg), msg);
-        var img = new Bitmap(100, 80);
-        using (var g = Graphics.FromImage(img)) g.Clear(Color.White);
-        Image result;
-        Assert.True(plugin.Execute(img, null, p, out result, out msg));
-
-        var r = (Bitmap)result;
+        var r = PluginTests.Run(plugin, plugin.GetParameters(), PluginTests.Fill(100, 80, Color.White));
         // 100-20-5 = 75..94 across, 80-10-3 = 67..76 down.
         Assert.Equal(Color.Red.ToArgb(), r.GetPixel(85, 72).ToArgb());
         Assert.Equal(Color.Red.ToArgb(), r.GetPixel(76, 68).ToArgb());

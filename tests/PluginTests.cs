@@ -20,7 +20,7 @@ public class PluginTests {
         return f;
     }
 
-    static Bitmap Fill(int w, int h, Color c) {
+    internal static Bitmap Fill(int w, int h, Color c) {
         var b = new Bitmap(w, h);
         using (var g = Graphics.FromImage(b)) g.Clear(c);
         return b;
@@ -41,7 +41,7 @@ public class PluginTests {
         return p.GetParametersPanel(() => report = "OK", m => report = m, new List<string> { Photo, Path.Combine(Dir, "other.jpg") }, new List<string> { Photo });
     }
 
-    static Bitmap Run(Plugin.Plugin p, Parameter[] ps, Image img, string file = "photo.jpg") {
+    internal static Bitmap Run(Plugin.Plugin p, Parameter[] ps, Image img, string file = "photo.jpg") {
         string msg;
         Image res;
         Assert.True(p.CheckParameters(ps, out msg), msg);

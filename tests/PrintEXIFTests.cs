@@ -52,14 +52,9 @@ public class PrintEXIFTests {
         panel.setPosition("TopLeft");
         Assert.Equal("OK", msg);
 
-        Parameter[] parameters = plugin.GetParameters();
-        string error;
-        Assert.True(plugin.CheckParameters(parameters, out error), error);
-        Image result;
-        Assert.True(plugin.Execute(Image.FromFile(path), new FileInfo(path), parameters, out result, out error));
+        var bmp = PluginTests.Run(plugin, plugin.GetParameters(), Image.FromFile(path));
 
         // Blue text starts inside the 10 pixel border at the top left and forms two lines.
-        var bmp = (Bitmap)result;
         int bands = 0, firstY = -1, minX = int.MaxValue;
         bool inBand = false;
         for (int y = 0; y < bmp.Height; y++) {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using Plugin;
 using TextWatermark;
 using Xunit;
@@ -17,16 +16,7 @@ public class TextWatermarkTests {
         panel.setPosition("BottomRight");
         Assert.Equal("OK", state);
 
-        Parameter[] parameters = plugin.GetParameters();
-        string message;
-        Assert.True(plugin.CheckParameters(parameters, out message), message);
-
-        var img = new Bitmap(300, 200, PixelFormat.Format24bppRgb);
-        using (Graphics g = Graphics.FromImage(img)) g.Clear(Color.White);
-        Image result;
-        Assert.True(plugin.Execute(img, null, parameters, out result, out message));
-
-        var bmp = (Bitmap)result;
+        var bmp = PluginTests.Run(plugin, plugin.GetParameters(), PluginTests.Fill(300, 200, Color.White));
         int inside = 0, outside = 0;
         for (int x = 0; x < bmp.Width; x++)
             for (int y = 0; y < bmp.Height; y++) {
