@@ -250,6 +250,7 @@ namespace MODI {
             // 
             // cmdSave
             // 
+            this.cmdSave.Enabled = false;
             this.cmdSave.Location = new System.Drawing.Point(109, 67);
             this.cmdSave.Name = "cmdSave";
             this.cmdSave.Size = new System.Drawing.Size(61, 23);
