@@ -110,6 +110,10 @@ public class PluginTests {
         Assert.Equal(new Size(20, 40), res.Size);
         Assert.Equal(0, res.GetPropertyItem(0x112).Value[0]);
         Assert.Equal(new Size(40, 20), Run(p, Params("Exif"), Fill(40, 20, Color.White)).Size);
+        img = Image.FromFile(jpg);
+        tag.Value = new byte[] { 0, 6 }; // big-endian, as libgdiplus hands back Motorola-order files
+        img.SetPropertyItem(tag);
+        Assert.Equal(new Size(20, 40), Run(p, Params("Exif"), img).Size);
     }
 
     [Fact]

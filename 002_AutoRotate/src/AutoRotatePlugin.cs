@@ -147,8 +147,9 @@ namespace AutoRotate
             int orientation = 0;
             try
             {
-                // Only the first byte of the tag value is read.
-                orientation = img.GetPropertyItem(0x112).Value[0];
+                // The value (1 to 8) sits in one of the tag's two bytes, whichever the byte
+                // order, so the two bytes are or-ed.
+                orientation = img.GetPropertyItem(0x112).Value[0] | img.GetPropertyItem(0x112).Value[1];
             }
             catch (Exception) { }
             switch (orientation)
@@ -158,7 +159,7 @@ namespace AutoRotate
                 case 8:
                     // Reached only after the first read succeeded, so the tag is known to exist
                     // here.
-                    byte orientation_value = img.GetPropertyItem(0x112).Value[0];
+                    byte orientation_value = (byte)(img.GetPropertyItem(0x112).Value[0] | img.GetPropertyItem(0x112).Value[1]);
 
                     switch (orientation_value)
                     {

@@ -2003,7 +2003,7 @@ namespace MODI
 								// the stored pixels need a 180°, 90° or 270° clockwise turn to
 								// display upright. GetPropertyItem throws when the tag is absent,
 								// and the empty catch below then leaves the thumbnail unrotated.
-								switch (img.GetPropertyItem(274).Value[0]) {
+								switch (img.GetPropertyItem(274).Value[0] | img.GetPropertyItem(274).Value[1]) {
 									case 3:
 										imgTmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
 										break;
