@@ -208,6 +208,9 @@ public class PluginTests {
         var p = new ResizePlugin.ResizePlugin();
         Assert.Equal(new Size(20, 40), Run(p, Params(true, "50%", "0"), Fill(40, 80, Color.Green)).Size);
         Assert.Equal(new Size(30, 15), Run(p, Params(true, "30", "0"), Fill(80, 40, Color.Green)).Size);
+        Panel(p); // a row reopened with the list's own "50%" validates as OK
+        p.SetParametersPanelValue(Params(true, "50%", "0"));
+        Assert.Equal("OK", report);
     }
 
     [Fact]

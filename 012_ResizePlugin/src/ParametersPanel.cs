@@ -32,7 +32,7 @@ namespace ResizePlugin
         /// ending in "%" must be 1 to 400. A plain pixel value only has to parse, using the current
         /// culture.
         /// </summary>
-        void validateParameters() {
+        public void validateParameters() {
             string val = cmbResizeSize.Text.Trim();
             float value;
             String msg = "";

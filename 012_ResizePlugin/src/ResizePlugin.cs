@@ -167,8 +167,8 @@ namespace ResizePlugin
         public override void SetParametersPanelValue(Parameter[] parameters)
         {
             // Set the flag first, so its CheckedChanged handler shows or hides the height box
-            // before the texts are restored. Every text assignment raises TextChanged and
-            // revalidates.
+            // before the texts are restored. A text that matches a list item may select it
+            // without raising TextChanged, so the restored values are validated at the end.
             parameterPanel.chkMaintainAsRatio.Checked = (bool)parameters[0].GetValue();
             string val = (string)parameters[1].GetValue();
             parameterPanel.cmbResizeSize.SelectedIndex = -1;
@@ -185,7 +185,7 @@ namespace ResizePlugin
                 parameterPanel.cmbHeight.SelectedIndex = -1;
                 parameterPanel.cmbHeight.Text = val;
             }
-
+            parameterPanel.validateParameters();
         }
 
         /// <summary>
