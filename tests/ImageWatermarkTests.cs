@@ -6,11 +6,18 @@ using ImageWatermark;
 using Xunit;
 
 public class ImageWatermarkTests {
-    static string MakeWatermark(int w, int h, Color c) {
+    // A 24-bit mark without alpha, as a JPEG or an RGB PNG; the right half near-black when asked.
+    static string MakeWatermark(int w, int h, Color c, bool nearBlackRight = false) {
         string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
         string path = Path.Combine(dir, "mark.png");
-        using (var b = PluginTests.Fill(w, h, c)) b.Save(path, ImageFormat.Png);
+        using (var b = new Bitmap(w, h, PixelFormat.Format24bppRgb)) {
+            using (var g = Graphics.FromImage(b)) using (var br = new SolidBrush(Color.FromArgb(6, 6, 6))) {
+                g.Clear(c);
+                if (nearBlackRight) g.FillRectangle(br, w / 2, 0, w - w / 2, h);
+            }
+            b.Save(path, ImageFormat.Png);
+        }
         return path;
     }
 
@@ -35,6 +42,18 @@ public class ImageWatermarkTests {
         Assert.Equal(Color.White.ToArgb(), r.GetPixel(97, 72).ToArgb());
         Assert.Equal(Color.White.ToArgb(), r.GetPixel(85, 78).ToArgb());
         Assert.Equal(Color.White.ToArgb(), r.GetPixel(40, 40).ToArgb());
+
+        // Green at half opacity blends over grey; its near-black half leaves the grey as it was.
+        panel.setWatermarkPath(MakeWatermark(20, 10, Color.Lime, true));
+        panel.setOpacity(50);
+        panel.setPosition("Center");
+        panel.txtOffsetX.Text = "0";
+        panel.txtOffsetY.Text = "0";
+        Color grey = Color.FromArgb(128, 128, 128);
+        r = PluginTests.Run(plugin, plugin.GetParameters(), PluginTests.Fill(100, 80, grey));
+        Color blend = r.GetPixel(45, 40); // mark at 40..59 across, 35..44 down
+        Assert.True(System.Math.Abs(blend.R - 64) <= 3 && System.Math.Abs(blend.G - 191) <= 3 && System.Math.Abs(blend.B - 64) <= 3, blend.ToString());
+        Assert.Equal(grey.ToArgb(), r.GetPixel(55, 40).ToArgb());
     }
 
     [Fact]

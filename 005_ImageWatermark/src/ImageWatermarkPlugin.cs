@@ -167,7 +167,7 @@ namespace ImageWatermark
 
             int i_W_newWidth = 0;
             int i_W_newHeight = 0;
-            Image resizeImage;
+            Bitmap resizeImage;
             // Resize only applies to the nine fixed positions; with Tile the original watermark is
             // used whatever the Resize setting is.
             if (!sPosition.Equals("Tile") && isResize != false)
@@ -206,7 +206,9 @@ namespace ImageWatermark
             }
             else
             {
-                resizeImage = watermarkImage;
+                // A 32-bit ARGB copy, as the resize branch makes, so opacity and the near-black
+                // key below also apply to a watermark without alpha.
+                resizeImage = new Bitmap(watermarkImage);
             }
 
 
@@ -285,8 +287,18 @@ namespace ImageWatermark
             ColorMatrix clrMatrix = new ColorMatrix(ptsArray);
             ImageAttributes imgAttributes = new ImageAttributes();
             imgAttributes.SetColorMatrix(clrMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-            //Make near-black region transparent
-            imgAttributes.SetColorKey(Color.Black, Color.FromArgb(0x060606), ColorAdjustType.Bitmap);
+            //Make near-black region transparent: red, green and blue each at most 6
+            for (int x = 0; x < resizeImage.Width; x++)
+            {
+                for (int y = 0; y < resizeImage.Height; y++)
+                {
+                    Color c = resizeImage.GetPixel(x, y);
+                    if (c.R <= 6 && c.G <= 6 && c.B <= 6)
+                    {
+                        resizeImage.SetPixel(x, y, Color.Transparent);
+                    }
+                }
+            }
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
