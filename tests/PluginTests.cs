@@ -9,6 +9,9 @@ using System.Windows.Forms;
 using Plugin;
 using Xunit;
 
+// libgdiplus, fontconfig and pango are not thread-safe: the test classes run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class PluginTests {
     static readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "modi-plugins-" + Guid.NewGuid().ToString("N"))).FullName;
     static readonly string Photo = MakePhoto();
