@@ -157,9 +157,7 @@ namespace AutoRotate
                 case 3:
                 case 6:
                 case 8:
-                    // Reached only after the first read succeeded, so the tag is known to exist
-                    // here.
-                    byte orientation_value = (byte)(img.GetPropertyItem(0x112).Value[0] | img.GetPropertyItem(0x112).Value[1]);
+                    byte orientation_value = (byte)orientation;
 
                     switch (orientation_value)
                     {
