@@ -66,10 +66,12 @@ public class PluginTests {
         var p = new AutoLevel.AutoLevelPLugin();
         Assert.Null(Panel(p));
         Assert.Equal("OK", report);
-        var res = Run(p, p.GetParameters(), Halves(20, 10, Color.FromArgb(100, 100, 100), Color.FromArgb(150, 150, 150)));
+        var img = Halves(20, 10, Color.FromArgb(100, 100, 100), Color.FromArgb(150, 150, 150));
+        var res = Run(p, p.GetParameters(), img);
         Color dark = res.GetPixel(2, 5), light = res.GetPixel(17, 5);
         Assert.True(dark.R < 90 && light.R > 160, dark + " " + light);
         Assert.True(dark.R == dark.G && dark.G == dark.B);
+        Assert.Equal(100, img.GetPixel(2, 5).R); // the input is left as it was
     }
 
     [Fact]
@@ -241,6 +243,26 @@ public class PluginTests {
         res = Run(p, p.GetParameters(), edge());
         Assert.Equal(100, res.GetPixel(19, 10).R);
         Assert.Equal(150, res.GetPixel(20, 10).R);
+    }
+
+    [Fact]
+    public void BlursSpreadALineEquallyToBothSidesAndKeepFlatEdges() {
+        Color grey = Color.FromArgb(100, 100, 100), light = Color.FromArgb(150, 150, 150);
+        var blurs = new Dictionary<Plugin.Plugin, Parameter[]> {
+            { new NearIR.NIRPlugin(), Params(100, 1.0, 0) },
+            { new SoftFilter.SoftFilterPlugin(), Params(100, 1.0) },
+            { new UnsharpMask.USMPlugin(), Params(100.0, 1.0, 0.0) } };
+        foreach (var blur in blurs) {
+            var cross = Fill(41, 21, grey);
+            for (int x = 0; x < 41; x++) cross.SetPixel(x, 10, light);
+            for (int y = 0; y < 21; y++) cross.SetPixel(20, y, light);
+            var res = Run(blur.Key, blur.Value, cross);
+            string name = blur.Key.GetName() + " ";
+            Assert.True(Math.Abs(res.GetPixel(19, 4).R - res.GetPixel(21, 4).R) <= 1, name + res.GetPixel(19, 4) + res.GetPixel(21, 4));
+            Assert.True(Math.Abs(res.GetPixel(6, 9).R - res.GetPixel(6, 11).R) <= 1, name + res.GetPixel(6, 9) + res.GetPixel(6, 11));
+            var flat = Run(blur.Key, blur.Value, Fill(41, 21, grey));
+            Assert.True(Math.Abs(flat.GetPixel(0, 0).R - flat.GetPixel(20, 10).R) <= 1, name + flat.GetPixel(0, 0) + flat.GetPixel(20, 10));
+        }
     }
 
     [Fact]

@@ -145,7 +145,6 @@ namespace AutoLevel
                         // GetHue returns degrees from 0 to 360, while colorFromHSL expects hue as
                         // a fraction from 0 to 1.
                         Color temp = colorFromHSL(hue / 360.0f, saturation, brightness); //convert HSL to RGB
-                        ((Bitmap)img).SetPixel(x, y, temp);
 
                         //write auto-leveled colors into image
                         row[x * BytesPerPixel + 2] = temp.R;

@@ -171,7 +171,7 @@ namespace NearIR
 				double sntSum = 0;
 
 				for(int f=0; f<arraySize;f++){
-					double fMean = (arraySize+1)/2.0;
+					double fMean = (arraySize-1)/2.0;
 					filter[f] = 1.0/Math.Sqrt(2.0*Math.PI*radius) *
 						Math.Pow(Math.E, -((fMean-f)*(fMean-f))/(2*radius*radius));
 					sntSum += filter[f];
@@ -179,18 +179,22 @@ namespace NearIR
 				double blurR = 0;
 				double blurG = 0;
 	            double blurB = 0;
+	            double skipped = 0;
 	            
 	            for(int wX=0; wX< modifiedImage.Width;wX++){
 	            	for(int wY=0; wY< modifiedImage.Height;wY++){
 	            		blurR = 0;
 	            		blurG = 0;
 		                blurB = 0;
+		                skipped = 0;
 	            		for(int f=0; f<arraySize;f++){
 	            			// Tap f samples at offset f-(n-1)/2, so 11 taps span -5..+5 around the
 	            			// pixel.
 	            			int x = wX - ((arraySize-1) >> 1) + f;
-	            			if(x<0 || x>=modifiedImage.Width)
+	            			if(x<0 || x>=modifiedImage.Width){
+	            				skipped += filter[f];
 	            				continue;
+	            			}
 	            			scanline = x*3 + workImageData.Stride * wY;
 	            			pR = workImagePixel[scanline+2];
 							pG = workImagePixel[scanline+1];
@@ -200,38 +204,44 @@ namespace NearIR
 		                    blurB += pB * filter[f];
 	            		}
 	            		scanline = wX*3 + workImage2Data.Stride * wY;
-	            		// Dividing by the full kernel sum normalises the weights. Taps skipped at
-	            		// the image border still count in sntSum, so border pixels come out
-	            		// darker.
-	            		workImage2Pixel[scanline+2] = (byte)(blurR/sntSum);
-	            		workImage2Pixel[scanline+1] = (byte)(blurG/sntSum);
-	            		workImage2Pixel[scanline  ] = (byte)(blurB/sntSum);
+	            		// Dividing by the weights of the taps used normalises them, so taps skipped
+	            		// at the image border do not darken border pixels.
+	            		workImage2Pixel[scanline+2] = (byte)(blurR/(sntSum-skipped));
+	            		workImage2Pixel[scanline+1] = (byte)(blurG/(sntSum-skipped));
+	            		workImage2Pixel[scanline  ] = (byte)(blurB/(sntSum-skipped));
 	            	}
 	            }
 				double blurR2 = 0;
 				double blurG2 = 0;
 	            double blurB2 = 0;
+	            // The vertical pass reads a copy of the horizontal result, so the rows it has
+	            // already written do not feed the rows below them.
+	            byte[] workImage2Copy = new byte[workImage2Data.Stride * modifiedImage.Height];
+	            System.Runtime.InteropServices.Marshal.Copy(workImage2Data.Scan0, workImage2Copy, 0, workImage2Copy.Length);
 	            for(int wX=0; wX< modifiedImage.Width;wX++){
 	            	for(int wY=0; wY< modifiedImage.Height;wY++){
 	            		blurR2 = 0;
 	            		blurG2 = 0;
 		                blurB2 = 0;
+		                skipped = 0;
 	            		for(int f=0; f<arraySize;f++){
 	            			int y = wY - ((arraySize-1) >> 1) + f;
-	            			if(y<0 || y>=modifiedImage.Height)
+	            			if(y<0 || y>=modifiedImage.Height){
+	            				skipped += filter[f];
 	            				continue;
+	            			}
 	            			scanline = wX*3 + workImage2Data.Stride * y;
-	            			pR = workImage2Pixel[scanline+2];
-							pG = workImage2Pixel[scanline+1];
-							pB = workImage2Pixel[scanline  ];
+	            			pR = workImage2Copy[scanline+2];
+							pG = workImage2Copy[scanline+1];
+							pB = workImage2Copy[scanline  ];
 	            			blurR2 += pR * filter[f];
 		                    blurG2 += pG * filter[f];
 		                    blurB2 += pB * filter[f];
 	            		}
 	            		scanline = wX*3 + workImage2Data.Stride * wY;
-	            		workImage2Pixel[scanline+2] = (byte)(blurR2/sntSum);
-	            		workImage2Pixel[scanline+1] = (byte)(blurG2/sntSum);
-	            		workImage2Pixel[scanline  ] = (byte)(blurB2/sntSum);
+	            		workImage2Pixel[scanline+2] = (byte)(blurR2/(sntSum-skipped));
+	            		workImage2Pixel[scanline+1] = (byte)(blurG2/(sntSum-skipped));
+	            		workImage2Pixel[scanline  ] = (byte)(blurB2/(sntSum-skipped));
 	            	}
 	            }
 	   
@@ -265,6 +275,7 @@ namespace NearIR
 			((Bitmap)modifiedImage).UnlockBits(workImageData);
 			((Bitmap)img).UnlockBits(orgImagedData);
 			workImage.UnlockBits(workImage2Data);
+			workImage.Dispose();
 			
 			return true;
 		}

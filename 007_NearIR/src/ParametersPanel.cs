@@ -66,6 +66,8 @@ namespace NearIR
 						int newWidth = (int)(200*scaleMul);
 						gTemp.DrawImage(tempImg,new Rectangle(100-newWidth/2,0,newWidth,200),new Rectangle(0,0,tempImg.Width,tempImg.Height),GraphicsUnit.Pixel);
 					}
+					gTemp.Dispose();
+					tempImg.Dispose();
 					imgLoadSuc = true;
 					img = tempThumbnail;
 				}catch(Exception){
@@ -114,6 +116,8 @@ namespace NearIR
 			Image img;
 			string res;
 			plugin.Execute(pbOrgPreview.Image, null, parameters, out img, out res);
+			// The last preview is freed, but never the original it was made from.
+			if(pbPreview.Image != pbOrgPreview.Image) pbPreview.Image.Dispose();
 			pbPreview.Image = img;
 			pbPreview.Update();
 		}

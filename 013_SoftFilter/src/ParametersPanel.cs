@@ -37,6 +37,8 @@ namespace SoftFilter
 						int new_Width = (int)((float)200 * proportion);
 						g.DrawImage(loadImg,new Rectangle(100-new_Width/2,0,new_Width,200),new Rectangle(0,0,loadImg.Width,loadImg.Height),GraphicsUnit.Pixel);
 					}
+					g.Dispose();
+					loadImg.Dispose();
 					b = true;
 				} catch (Exception) {}
 			}
@@ -84,6 +86,8 @@ namespace SoftFilter
 			string message;
 			plugin.Execute(pbOrgPreview.Image, null, param, out output, out message);
 			
+			// The last preview is freed, but never the original it was made from.
+			if (pbPreview.Image != pbOrgPreview.Image) pbPreview.Image.Dispose();
 			pbPreview.Image = output;
 			pbPreview.Update();
 		}

@@ -137,16 +137,17 @@ namespace SoftFilter
             kernelSum = 0.0;
             for (int i = 0; i < kernelWidth; i++)
             {
-                double sigma = (kernelWidth + 1.0) / 2.0;
+                double sigma = (kernelWidth - 1.0) / 2.0;
                 Kernel[i] = (1 / (Math.Sqrt(2 * Math.PI * radius)) * (Math.Pow(Math.E, -1 * (sigma - i) * (sigma - i) / (2 * radius * radius))));
-                // Results are divided by kernelSum, so the weights total 1 and the constant factor
-                // before the exponential has no effect.
+                // Results are divided by kernelSum, less the taps that fall outside the image, so
+                // the weights total 1 and the constant factor before the exponential has no effect.
                 kernelSum += Kernel[i];
             }
 
             double Blue = 0.0;
             double Green = 0.0;
             double Red = 0.0;
+            double Skipped = 0.0;
 
             // Horizontal pass
             for (int x = 0; x < modifiedImage.Width; x++)
@@ -156,12 +157,13 @@ namespace SoftFilter
                     Red = 0.0;
                     Green = 0.0;
                     Blue = 0.0;
+                    Skipped = 0.0;
 
                     //pass kernel to every pixel
                     for (int i = 0; i < kernelWidth; i++)
                     {
                         // The window spans (kernelWidth - 1) / 2 pixels either side of x. Taps
-                        // that fall outside the image add nothing.
+                        // that fall outside the image add nothing and are left out of the sum.
                         int wi = x - ((kernelWidth - 1) >> 1) + i; // Window for Gaussian
                         if ((wi >= 0) && (wi < modifiedImage.Width))
                         {
@@ -170,15 +172,20 @@ namespace SoftFilter
                             Green += img_ptr[srcIndex + 1] * Kernel[i];
                             Blue += img_ptr[srcIndex] * Kernel[i];
                         }
+                        else
+                            Skipped += Kernel[i];
                     }
                     
                     int dstIndex = x * 3 + temp_bitmapData.Stride * y;
-                    temp_ptr[dstIndex + 2] = (byte)(Red / kernelSum);
-                    temp_ptr[dstIndex + 1] = (byte)(Green / kernelSum);
-                    temp_ptr[dstIndex] = (byte)(Blue / kernelSum);
+                    temp_ptr[dstIndex + 2] = (byte)(Red / (kernelSum - Skipped));
+                    temp_ptr[dstIndex + 1] = (byte)(Green / (kernelSum - Skipped));
+                    temp_ptr[dstIndex] = (byte)(Blue / (kernelSum - Skipped));
 
                 }
             }
+
+            byte[] horizontal = new byte[temp_bitmapData.Stride * modifiedImage.Height];
+            System.Runtime.InteropServices.Marshal.Copy(temp_bitmapData.Scan0, horizontal, 0, horizontal.Length);
 
             // Vertical pass
             for (int x = 0; x < modifiedImage.Width; x++)
@@ -188,6 +195,7 @@ namespace SoftFilter
                     Red = 0.0;
                     Green = 0.0;
                     Blue = 0.0;
+                    Skipped = 0.0;
 
                     // Pass kernel to every pixel
                     for (int i = 0; i < kernelWidth; i++)
@@ -195,19 +203,21 @@ namespace SoftFilter
                         int wj = y - ((kernelWidth - 1) >> 1) + i; // Window for Gaussian
                         if ((wj >= 0) && (wj < modifiedImage.Height))
                         {
-                            // This pass reads the horizontally blurred data in out_image, not the
-                            // original.
+                            // This pass reads a copy of the horizontally blurred data in out_image,
+                            // not the original, and not the rows it has already written.
                             int srcIndex = x * 3 + temp_bitmapData.Stride * wj;
-                            Red += temp_ptr[srcIndex + 2] * Kernel[i];
-                            Green += temp_ptr[srcIndex + 1] * Kernel[i];
-                            Blue += temp_ptr[srcIndex] * Kernel[i];
+                            Red += horizontal[srcIndex + 2] * Kernel[i];
+                            Green += horizontal[srcIndex + 1] * Kernel[i];
+                            Blue += horizontal[srcIndex] * Kernel[i];
                         }
+                        else
+                            Skipped += Kernel[i];
                     }
 
                     int dstIndex = x * 3 + temp_bitmapData.Stride * y;
-                    temp_ptr[dstIndex + 2] = (byte)(Red / kernelSum);
-                    temp_ptr[dstIndex + 1] = (byte)(Green / kernelSum);
-                    temp_ptr[dstIndex] = (byte)(Blue / kernelSum);
+                    temp_ptr[dstIndex + 2] = (byte)(Red / (kernelSum - Skipped));
+                    temp_ptr[dstIndex + 1] = (byte)(Green / (kernelSum - Skipped));
+                    temp_ptr[dstIndex] = (byte)(Blue / (kernelSum - Skipped));
                     
                 }
             }
@@ -239,6 +249,9 @@ namespace SoftFilter
 			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			g.SmoothingMode = SmoothingMode.HighQuality;
 			g.DrawImage(out_image,new Rectangle(0,0,img.Width,img.Height), 0, 0, img.Width,img.Height,GraphicsUnit.Pixel, imgAttributes);
+			g.Dispose();
+			imgAttributes.Dispose();
+			out_image.Dispose();
 			return true;
 		}
 	}

@@ -59,6 +59,8 @@ namespace UnsharpMask
             Image modified;
             string Message;
             this.plugin.Execute(this.pbOrgPreview.Image, null, parameters, out modified, out Message);
+            // The last preview is freed, but never the original it was made from.
+            if (this.pbPreview.Image != this.pbOrgPreview.Image) this.pbPreview.Image.Dispose();
             this.pbPreview.Image = modified;
             this.pbPreview.Update();
         }

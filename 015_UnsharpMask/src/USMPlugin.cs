@@ -150,12 +150,12 @@ namespace UnsharpMask
             int wh = (int)Math.Ceiling(2 * radius) + 1; //kernel的大小
             // The kernel has wh = ceil(2·radius) + 1 taps: radius 0.1 gives 2, radius 1.5 gives 4.
             double[] guass = new double[wh];
-            // factor sums the weights. Dividing each pass's total by it scales a full set of taps
-            // to a weight of 1.
+            // factor sums the weights. Dividing each pass's total by it, less the weights of the
+            // taps outside the image, scales the taps used to a weight of 1.
             double factor = 0;
             for (int i = 0; i < wh; i++)
             {
-                double expoC = (((double)wh + 1) / 2);//高斯分布函数中的期望
+                double expoC = (((double)wh - 1) / 2);//高斯分布函数中的期望
                 guass[i] = 1 / Math.Sqrt(2 * Math.PI * radius) * Math.Pow(Math.E, (-(expoC - (double)i) * (expoC - (double)i)) / (2 * radius * radius));
                 factor += guass[i];      
             }
@@ -168,6 +168,7 @@ namespace UnsharpMask
             double R = 0;
             double G = 0;
             double B = 0;
+            double skipped = 0;
             unsafe
             {
                 // The horizontal pass writes blurImg, and the vertical pass reads it and writes
@@ -185,10 +186,11 @@ namespace UnsharpMask
                         R = 0;
                         G = 0;
                         B = 0;
+                        skipped = 0;
                         for (int j = 0; j < wh; j++)
                         {
                             // Taps start (wh − 1) / 2 left of x, so wh = 4 covers x − 1 to x + 2.
-                            // Taps falling outside the row are skipped.
+                            // Taps falling outside the row are skipped and their weights noted.
                             int pos = x - ((wh - 1) >> 1) + j;
                             if (pos >= 0 && pos < width)//列坐标的取值必须在[0,widht]之间
                             {
@@ -200,12 +202,14 @@ namespace UnsharpMask
                                 G = G + g * guass[j];
                                 B = B + b * guass[j];
                             }
+                            else
+                                skipped += guass[j];
 
                         }
                         position = x * 3 + (destData.Stride * y);
-                        destPtr[position + 2] = (byte)(R / factor);
-                        destPtr[position + 1] = (byte)(G / factor);
-                        destPtr[position] = (byte)(B / factor);
+                        destPtr[position + 2] = (byte)(R / (factor - skipped));
+                        destPtr[position + 1] = (byte)(G / (factor - skipped));
+                        destPtr[position] = (byte)(B / (factor - skipped));
                     }
                 }
                 //垂直模糊
@@ -216,6 +220,7 @@ namespace UnsharpMask
                         R = 0;
                         G = 0;
                         B = 0;
+                        skipped = 0;
                         for (int i = 0; i < wh; i++)
                         {
                             int pos = y - ((wh - 1) >> 1) + i;
@@ -230,12 +235,14 @@ namespace UnsharpMask
                                 B = B + b * guass[i];
 
                             }
+                            else
+                                skipped += guass[i];
 
                         }
                         position = x * 3 + tempData.Stride * y;
-                        tempPtr[position + 2] = (byte)(R / factor);
-                        tempPtr[position + 1] = (byte)(G / factor);
-                        tempPtr[position] = (byte)(B / factor);
+                        tempPtr[position + 2] = (byte)(R / (factor - skipped));
+                        tempPtr[position + 1] = (byte)(G / (factor - skipped));
+                        tempPtr[position] = (byte)(B / (factor - skipped));
                     }
                 }
             }
@@ -248,8 +255,8 @@ namespace UnsharpMask
                 byte* sourcePtr = (byte*)sourceData.Scan0;
                 byte* tempPtr = (byte*)tempData.Scan0;
                 // tempImg and the clone share width, height and pixel format, so one pointer
-                // offset walks both in step.
-                for (int i = 0; i < height * sourceData.Stride; i += 3)
+                // offset walks both in step, pixel by pixel, stepping over each row's padding.
+                for (int i = 0; i < height * width; i++)
                 {
                     int rSrc = sourcePtr[2];
                     int gSrc = sourcePtr[1];
@@ -287,10 +294,16 @@ namespace UnsharpMask
                     }
                     sourcePtr = sourcePtr + 3;
                     tempPtr = tempPtr + 3;
+                    if ((i + 1) % width == 0)
+                    {
+                        sourcePtr = sourcePtr + sourceData.Stride - width * 3;
+                        tempPtr = tempPtr + tempData.Stride - width * 3;
+                    }
                 }
             }
             ((Bitmap)modifiedImage).UnlockBits(sourceData);
             tempImg.UnlockBits(tempData);
+            tempImg.Dispose();
 
             return true;
 

@@ -46,6 +46,7 @@ namespace Vignette
                             g.DrawImage(originalImage, new Rectangle(0, 0, 200,
                                 (int)(200f * originalImage.Height / originalImage.Width)),
                                     new Rectangle(0, 0, originalImage.Width, originalImage.Height), GraphicsUnit.Pixel);
+                            g.Dispose();
                         }
                         else
                         {
@@ -55,7 +56,9 @@ namespace Vignette
                             g.DrawImage(originalImage, new Rectangle(0, 0,
                                 (int)(200f * originalImage.Width / originalImage.Height), 200),
                                     new Rectangle(0, 0, originalImage.Width, originalImage.Height), GraphicsUnit.Pixel);
+                            g.Dispose();
                         }
+                        originalImage.Dispose();
                     }
                     else
                     {
@@ -111,6 +114,8 @@ namespace Vignette
             string Message;
             // Renders from the unedited copy, so repeated previews never stack vignettes.
             plugin.Execute(pbOrgPreview.Image, null, parameters, out modifiedImage, out Message);
+            // The last preview is freed, but never the original it was made from.
+            if (pbPreview.Image != pbOrgPreview.Image) pbPreview.Image.Dispose();
             pbPreview.Image = modifiedImage;
 
             pbPreview.Update();

@@ -211,6 +211,7 @@ namespace Vignette
                     CurrentBrush = new SolidBrush(Color.FromArgb(Alpha, VignetteColor.R, VignetteColor.G, VignetteColor.B));
 
                     VG.FillRectangle(CurrentBrush, new Rectangle(x2, y, 1, 1));
+                    CurrentBrush.Dispose();
                 }
             }
 
@@ -230,6 +231,9 @@ namespace Vignette
 
             //draw
             G.DrawImage(VignetteImage, 0, 0, VignetteImage.Width, VignetteImage.Height);
+            G.Dispose();
+            VG.Dispose();
+            VignetteImage.Dispose();
 
             return true;
         }
