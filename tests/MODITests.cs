@@ -70,15 +70,17 @@ public class MODITests {
         // A name equal but for case and spaces overwrites the stored preset.
         presets.SavePreset(" web ", chain, Writer<DrameRex.JPGWriter>());
         Assert.Equal(new[] { "Web" }, presets.getPresetNames());
+        string saved = chain[0].Serialize();
+        chain[0].SetParameters(ResizeParameters("120")); // editing the chain later leaves the preset as saved
 
         string xml = presets.Serialize();
         Assert.Empty(Validate(xml));
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(xml);
-        Assert.Equal(chain[0].Serialize(), doc.SelectSingleNode("/presets/preset/plugin").OuterXml);
+        Assert.Equal(saved, doc.SelectSingleNode("/presets/preset/plugin").OuterXml);
         Assert.Equal("<plugin uid=\"ResizePlugin.ResizePlugin\"><parameter type=\"System.Boolean\" name=\"Maintain Aspect Ratio\" value=\"True\" />"
             + "<parameter type=\"System.String\" name=\"Width\" value=\"90\" /><parameter type=\"System.String\" name=\"Height\" value=\"0\" /></plugin>",
-            chain[0].Serialize());
+            saved);
         Assert.Equal(0, doc.SelectNodes("/presets/preset/plugin[@uid='AutoLevel.AutoLevelPLugin']/parameter").Count);
         Assert.Equal("DrameRex.JPGWriter", doc.SelectSingleNode("/presets/preset/writer/@uid").Value);
         Assert.Equal(4, doc.SelectNodes("/presets/preset/writer/parameter").Count);

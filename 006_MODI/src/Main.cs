@@ -21,7 +21,7 @@ namespace MODI {
         }
         public void work() {
             System.Net.WebRequest req;
-            System.Net.WebResponse res;
+            System.Net.WebResponse res = null;
             UpdateAvailableDel workerInvoker = new UpdateAvailableDel(mainForm.updateAvailable);
             // Network errors, a missing first line or an unparsable version are all silently
             // ignored.
@@ -43,6 +43,9 @@ namespace MODI {
                 }
             } catch(System.Exception) {
                 
+            } finally {
+                // The connection is freed also when the release file does not parse.
+                if(res != null) res.Close();
             }
         }
         delegate void UpdateAvailableDel(string downloadURL);
@@ -124,7 +127,11 @@ namespace MODI {
             return this.name;
         }
         public void SetModifiers(ImageModifier[] _modifiers) {
-            this.modifiers = _modifiers;
+            ImageModifier[] copyOfModifiers = new ImageModifier[_modifiers.Length];
+            for(int i = 0; i < _modifiers.Length; i++) {
+                copyOfModifiers[i] = _modifiers[i].Clone();
+            }
+            this.modifiers = copyOfModifiers;
         }
         /// <summary>
         /// Returns new Clone results on each call; the stored modifier objects themselves are never

@@ -27,6 +27,7 @@ namespace MODI
 		public delegate void AddFilesCompleteDelegate();
 		public delegate void ProcessFilesCompleteDelegate(bool isSuccessful,string Message);
 		public delegate void SetThumbnailDelegate(string fileName, Image thumbnail);
+		public delegate List<object[]> GetFileRowsDelegate();
 		public delegate void OneIntMethod(int arg1);
 		
 		public Presets presets=new Presets();
@@ -169,7 +170,11 @@ namespace MODI
 							{
 								// Only types whose direct base class is named Plugin or OPlugin
 								// are taken, so a type deriving through an intermediate class is
-								// not picked up.
+								// not picked up. Interfaces have no base class and are passed over.
+								if(type.BaseType==null)
+								{
+									continue;
+								}
 								if(type.BaseType.Name.Equals("Plugin"))
 								{
 									Plugin.Plugin tempPlugin=(Plugin.Plugin)asm.CreateInstance(type.FullName);
@@ -467,12 +472,18 @@ namespace MODI
 								}
 								else
 								{
-									// This throw sits outside the per-plug-in try, so it reaches
-									// the outer catch and stops loading all later presets.
-									throw new Exception("Parameters validation error for output plugin \'"+writerPlugin.GetName()+"\' with error message:\n"+errMsg);
+									// Only this preset is rejected; the later ones still load.
+									MessageBox.Show("Could not load preset "+presetNode.Attributes["name"].Value+":\nParameters validation error for output plugin \'"+writerPlugin.GetName()+"\' with error message:\n"+errMsg);
+									noError=false;
 								}
 							}
 						}
+					}
+					// With no writer named and none selected, there is no writer to keep.
+					if(noError && writerPlugin==null)
+					{
+						MessageBox.Show("Could not load preset "+presetNode.Attributes["name"].Value+":\nNo Output Plugin available");
+						noError=false;
 					}
 					if(noError)
 					{
@@ -632,6 +643,11 @@ namespace MODI
 						break;
 					}
 					
+					// The image a plug-in replaced is freed, unless it was handed back.
+					if(img!=tmpImg)
+					{
+						tmpImg.Dispose();
+					}
 					tmpImg=img;
 					// If a plug-in returns an image without metadata, the last known property
 					// items are copied onto it. Otherwise its own items become the source for the
@@ -738,6 +754,42 @@ namespace MODI
 			o[1]=fullPath;
 			o[2]=thumbnail;
 			dgvFilesList.Rows.Add(o);
+		}
+		
+		/// <summary>
+		/// The cells of every file row, in AddFile's order, for the thumbnail thread, which must
+		/// not read the grid itself. Taking them clears isThereNewImg.
+		/// </summary>
+		public List<object[]> getFileRows()
+		{
+			isThereNewImg=false;
+			List<object[]> rows=new List<object[]>();
+			foreach (DataGridViewRow dgvRow in dgvFilesList.Rows)
+			{
+				rows.Add(new object[] { dgvRow.Cells[0].Value, dgvRow.Cells[1].Value, dgvRow.Cells[2].Value });
+			}
+			return rows;
+		}
+		
+		/// <summary>
+		/// Gives the thumbnail to the first row of the file that still has none. A file removed
+		/// from the list meanwhile has no such row, and its thumbnail is dropped.
+		/// </summary>
+		public void SetThumbnail(string fileName, Image thumbnail)
+		{
+			foreach (DataGridViewRow dgvRow in dgvFilesList.Rows)
+			{
+				if(dgvRow.Cells[2].Value==null && fileName.Equals(dgvRow.Cells[1].Value))
+				{
+					dgvRow.Cells[2].Value=thumbnail;
+					if(dgvRow.Selected)
+					{
+						pbPreview.Image=thumbnail;
+					}
+					return;
+				}
+			}
+			thumbnail.Dispose();
 		}
 		
 		public void setProgressMax(int max)
@@ -1179,7 +1231,8 @@ namespace MODI
 				
 				// Normalises '/' to the platform separator and writes the result back to the box. A
 				// trailing separator is then dropped, so "/tmp/out/" becomes "/tmp/out".
-				mainForm.txtOutputLocation.Text=mainForm.txtOutputLocation.Text.Trim().Replace('/',Path.DirectorySeparatorChar);
+				// The box is set on the UI thread, where its TextChanged handler runs.
+				mainForm.Invoke(new MethodInvoker(delegate { mainForm.txtOutputLocation.Text=mainForm.txtOutputLocation.Text.Trim().Replace('/',Path.DirectorySeparatorChar); }));
 				string outPath=mainForm.txtOutputLocation.Text.Trim();
 				if(outPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
@@ -1235,6 +1288,11 @@ namespace MODI
 								}
 								
 								
+								// The image a plug-in replaced is freed, unless it was handed back.
+								if(tmpImg!=tempImg)
+								{
+									tempImg.Dispose();
+								}
 								tempImg=tmpImg;
 								// Same metadata carry-over as the preview: missing property items
 								// are restored from the previous step.
@@ -1269,12 +1327,16 @@ namespace MODI
 							// FirstImageStart is called once, before the first Save.
 							if(curFileNum==1)
 							{
-								mainForm.getCurrentWriter().FirstImageStart(outPath,fileName,out errMsg);
+								if(!mainForm.getCurrentWriter().FirstImageStart(outPath,fileName,out errMsg))
+								{
+									throw new Exception(errMsg);
+								}
 							}
 							if(!mainForm.getCurrentWriter().Save(tempImg,outPath,fileName,out errMsg))
 							{
 								throw new Exception(errMsg);
 							}
+							tempImg.Dispose();
 							curFileNum++;
 						}
 					}
@@ -1287,9 +1349,15 @@ namespace MODI
 				if(noError)
 				{
 					// LastImageComplete runs only when every file succeeded, and receives the last
-					// file's name.
-					mainForm.getCurrentWriter().LastImageComplete(outPath,fileName,out errMsg);
-					errMsg="Processed all images successfully";
+					// file's name. Its failure message is the result.
+					if(mainForm.getCurrentWriter().LastImageComplete(outPath,fileName,out errMsg))
+					{
+						errMsg="Processed all images successfully";
+					}
+					else
+					{
+						noError=false;
+					}
 				}
 				
 				ProcessFilesCompleteDelegate ProcessFilesComplete=new ProcessFilesCompleteDelegate(mainForm.ProcessFilesComplete);
@@ -1960,7 +2028,9 @@ namespace MODI
 						continue;
 					}
 					//loop thru items and lets generate some thumbnail
-					foreach (DataGridViewRow dgvRow in mainForm.dgvFilesList.Rows)
+					// The rows are read, and thumbnails set, on the UI thread, so files removed or
+					// cleared meanwhile are left out.
+					foreach (object[] fileRow in (List<object[]>)mainForm.Invoke(new GetFileRowsDelegate(mainForm.getFileRows)))
 					{
 						// A batch started mid-pass pauses thumbnail work until the UI is
 						// re-enabled.
@@ -1970,14 +2040,14 @@ namespace MODI
 						}
 						// Only rows without a thumbnail are handled, so a later pass skips files
 						// already done.
-						if(dgvRow.Cells[2].Value==null)
+						if(fileRow[2]==null)
 						{
-							mainForm.Invoke(UpdateProcessingProgress,new object[] { 0, "Generating thumbnail of file"+dgvRow.Cells[0].Value});
+							mainForm.Invoke(UpdateProcessingProgress,new object[] { 0, "Generating thumbnail of file"+fileRow[0]});
 							Image img=null;
 							Image imgTmp=null;
 							try 
 							{
-								img=Image.FromFile((string)dgvRow.Cells[1].Value);
+								img=Image.FromFile((string)fileRow[1]);
 							} 
 							catch (Exception) 
 							{
@@ -2014,19 +2084,15 @@ namespace MODI
 										imgTmp.RotateFlip(RotateFlipType.Rotate270FlipNone);
 										break;
 								}
-								img.Dispose();
 								
 							} catch (Exception) 
 							{
 								
 							}
+							img.Dispose();
 							try
 							{
-								dgvRow.Cells[2].Value=imgTmp;
-								if(dgvRow.Selected)
-								{
-									mainForm.pbPreview.Image=imgTmp;
-								}
+								mainForm.Invoke(new SetThumbnailDelegate(mainForm.SetThumbnail),new object[] { (string)fileRow[1], imgTmp });
 							}
 							catch(Exception)
 							{
@@ -2034,9 +2100,8 @@ namespace MODI
 							}
 						}
 					}
-					// Cleared only after a full pass. Files flagged during the pass are still
-					// picked up, because the next pass revisits every null cell.
-					mainForm.isThereNewImg=false;
+					// getFileRows cleared the flag, so files added during the pass set it again
+					// and the next pass, which revisits every null cell, picks them up.
 					mainForm.Invoke(UpdateProcessingProgress,new object[] { 0, "Ready"});
 				}
 			}
@@ -2049,6 +2114,7 @@ namespace MODI
 				Image bmp = new Bitmap(Width, Height); 
 				System.Drawing.Graphics graphic = System.Drawing.Graphics.FromImage(bmp); 
 				graphic.DrawImage(img, 0, 0, Width, Height); 
+				graphic.Dispose();
 				
 				return bmp; 
 			}

@@ -28,6 +28,7 @@ namespace DrameRex
 			
 			//创建开启对话框
 			parametersPanel = new BMPWriterPanel(this);
+			parametersPanel.setValues(prependFileName);
 
 			//Lay kieu dinh dang file OUPUT cho viec save image
 			currentCodec = getEncoderInfo("image/bmp");

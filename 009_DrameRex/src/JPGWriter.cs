@@ -221,6 +221,7 @@ using Plugin;
 						myEncoderParameter = new EncoderParameter(myEncoder,tempValue);
 						myEncoderParameters.Param[0] = myEncoderParameter;
 						img.Save(fullFileName,this.jpegCodec, myEncoderParameters);
+						myEncoderParameter.Dispose();
 						FileInfo fileinfo = new FileInfo(fullFileName);
 						// The comparison is strict, so a file of exactly maxSize bytes is retried
 						// at a lower quality.
@@ -229,6 +230,7 @@ using Plugin;
 						tempValue = tempValue - 5;
 					}
 				}
+				myEncoderParameters.Dispose();
 				
 				
 			} catch (Exception er)

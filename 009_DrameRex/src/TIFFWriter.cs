@@ -210,6 +210,11 @@ using Plugin;
 			
 			string tempFileName;
 			
+			// Held here so that a failed append still closes them.
+			FileStream fs = null;
+			Image tImg = null;
+			Image tImg1 = null;
+			
 			try
 			{
 				compressParameter = new EncoderParameter(Encoder.Compression, compression);
@@ -233,10 +238,9 @@ using Plugin;
 						
 						// The stream stays open during the rebuild because Image.FromStream reads
 						// frames from it.
-						FileStream fs = File.Open(tempFileName,FileMode.Open,FileAccess.ReadWrite);
-						Image tImg = Image.FromStream(fs);
+						fs = File.Open(tempFileName,FileMode.Open,FileAccess.ReadWrite);
+						tImg = Image.FromStream(fs);
 						tImg.SelectActiveFrame(FrameDimension.Page,0);
-						Image tImg1;
 						
 						// The first old page, copied into a new Bitmap and saved with MultiFrame,
 						// starts a new file. The remaining old pages follow, and the new image
@@ -257,6 +261,7 @@ using Plugin;
 						
 						
 						tImg1.Dispose();
+						tImg.Dispose();
 				        fs.Close();
 				        
 				        // Deleted only after the stream is closed, since an open file cannot be
@@ -291,6 +296,9 @@ using Plugin;
 		
 			} catch (Exception er) {
 				
+				if (tImg1 != null) tImg1.Dispose();
+				if (tImg != null) tImg.Dispose();
+				if (fs != null) fs.Close();
 				Message = er.Message;
 				return false;
 			}

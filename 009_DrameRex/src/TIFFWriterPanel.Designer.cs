@@ -66,6 +66,7 @@ namespace DrameRex
             this.txtPrependText.Name = "txtPrependText";
             this.txtPrependText.Size = new System.Drawing.Size(198, 20);
             this.txtPrependText.TabIndex = 42;
+            this.txtPrependText.TextChanged += new System.EventHandler(this.TxtPrependTextTextChanged);
             // 
             // cmdCancel
             // 
