@@ -196,6 +196,21 @@ public class PluginTests {
     }
 
     [Fact]
+    public void PrintFileNameTileRepeatsNameOverImage() {
+        var p = new PrintFileName.PrintFileNamePlugin();
+        var panel = (PrintFileName.ParametersPanel)Panel(p);
+        panel.pbFontColor.BackColor = Color.Red;
+        var ps = p.GetParameters();
+        ps[2].SetValue("Tile"); // CheckParameters accepts it, as from a preset
+        var res = Run(p, ps, Fill(300, 100, Color.White), "holiday.jpg");
+        int far = 0;
+        for (int x = 150; x < 300; x++)
+            for (int y = 50; y < 100; y++)
+                if (res.GetPixel(x, y).R > 200 && res.GetPixel(x, y).G < 100) far++;
+        Assert.True(far > 20, "red pixels in the bottom-right quarter: " + far);
+    }
+
+    [Fact]
     public void ResizeToPixelWidthAndPercentHeight() {
         var p = new ResizePlugin.ResizePlugin();
         var panel = (ResizePlugin.ParametersPanel)Panel(p);

@@ -60,11 +60,13 @@ namespace PrintFileName
 		  // Reading Handle creates the control's window so a Graphics can be taken from it. The
 		  // list is filled before validation, but nothing is selected yet, so the first check
 		  // reports the missing font.
+		  Graphics fontGraphics = System.Drawing.Graphics.FromHwnd(this.Handle);
 		  foreach (System.Drawing.FontFamily oneFontFamily in System.Drawing.FontFamily.GetFamilies(
-						System.Drawing.Graphics.FromHwnd(this.Handle)))
+						fontGraphics))
 		    {
 		      cbFonts.Items.Add(oneFontFamily.Name);
 		    }
+		  fontGraphics.Dispose();
 			
 			
 				// set the parameter methods as local variables for later use
@@ -196,7 +198,7 @@ namespace PrintFileName
 			    Font oneFont = this.getFont();
 			    // When no font can be built, this returns before the new bitmap is assigned, so
 			    // the preview keeps its previous image.
-			    if (oneFont==null)  return;
+			    if (oneFont==null)  { andaSurface.Dispose(); andaCanvasImage.Dispose(); return; }
 
 		      
 		      SizeF textSize = andaSurface.MeasureString(Watermark2, oneFont , int.MaxValue);
@@ -208,13 +210,18 @@ namespace PrintFileName
 			      maxWidth  = Math.Max( maxWidth , Width);
 			      maxHeight  +=  Height;
 			      maxWidth = (int)Math.Max(maxWidth, textSize.Width);
-			      maxHeight += (int)textSize.Height;
+			      maxHeight = (int)Math.Max(maxHeight, textSize.Height);
 			      
 		      SolidBrush oneBrush =new SolidBrush(newColor);
 		      
 		      		  andaSurface.DrawString(Watermark2, oneFont, oneBrush, (int)((width-maxWidth)/2), (int)((height-maxHeight)/2));
+		      oneBrush.Dispose();
+		      oneFont.Dispose();
+		      andaSurface.Dispose();
 
+			  Image oldImage = this.pbPreview.Image;
 			  this.pbPreview.Image =  andaCanvasImage;
+			  if (oldImage != null) oldImage.Dispose();
 
 		}// function updatePreview
 
@@ -270,14 +277,10 @@ namespace PrintFileName
 		  // For example, 12 becomes "12.00" in the current culture, which is the same culture
 		  // float.Parse uses in getFont.
 		  cbFontSize.Text = size.ToString("0.00");
-		  if ((fs & FontStyle.Bold) != 0)
-		    chkBold.Checked = true;
-		  if ((fs & FontStyle.Italic) != 0)
-		    chkItalic.Checked = true;
-		  if ((fs & FontStyle.Underline) != 0)
-		    chkUnderline.Checked = true;
-		  if ((fs & FontStyle.Strikeout) != 0)
-		    chkStrikeThrough.Checked = true;
+		  chkBold.Checked = (fs & FontStyle.Bold) != 0;
+		  chkItalic.Checked = (fs & FontStyle.Italic) != 0;
+		  chkUnderline.Checked = (fs & FontStyle.Underline) != 0;
+		  chkStrikeThrough.Checked = (fs & FontStyle.Strikeout) != 0;
 		}
 		
 		

@@ -98,7 +98,7 @@ namespace PrintFileName {
             try {
                 // A font is built here only to validate the font entries. Any exception it throws
                 // is passed back as the message.
-                createFont(parameters);
+                createFont(parameters).Dispose();
             }
             catch (Exception fontEx) {
                 Message = fontEx.Message;
@@ -186,11 +186,14 @@ namespace PrintFileName {
             Font tmpFont = createFont(parameters);
 
             Brush brush = new SolidBrush(color);
-            Graphics tmpG = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap tmpBitmap = new Bitmap(1, 1);
+            Graphics tmpG = Graphics.FromImage(tmpBitmap);
             SizeF stringSize = new SizeF();
             // The width limit of Int32.MaxValue keeps the name on one line. The 1x1 bitmap exists
             // only to supply a Graphics object for measuring.
             stringSize = tmpG.MeasureString(txt, tmpFont, Int32.MaxValue);
+            tmpG.Dispose();
+            tmpBitmap.Dispose();
             letterHeight = (int)stringSize.Height;
             letterWidth = (int)stringSize.Width;
 
@@ -198,6 +201,7 @@ namespace PrintFileName {
             int tmpPosY = 0;
 
             // A location that matches no branch keeps the position at 0,0, the same as TopLeft.
+            // Tile is drawn by its own loop below.
             if (tmpWatermarkLocation.Equals("TopLeft")) {
                 tmpPosX = 0;
                 tmpPosY = 0;
@@ -245,7 +249,18 @@ namespace PrintFileName {
             G.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             G.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             G.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-            G.DrawString(txt, tmpFont, brush, new PointF(tmpPosX, tmpPosY));
+            if (tmpWatermarkLocation.Equals("Tile")) {
+                // Tiling steps by the text size from the top-left corner until it passes the
+                // image edge; the last row and column may be cut off. The offsets do not apply.
+                for (int tileX = 0; tileX < img.Width; tileX += letterWidth)
+                    for (int tileY = 0; tileY < img.Height; tileY += letterHeight)
+                        G.DrawString(txt, tmpFont, brush, new PointF(tileX, tileY));
+            } else {
+                G.DrawString(txt, tmpFont, brush, new PointF(tmpPosX, tmpPosY));
+            }
+            G.Dispose();
+            brush.Dispose();
+            tmpFont.Dispose();
             return true;
         }
     }
