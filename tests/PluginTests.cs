@@ -226,6 +226,9 @@ public class PluginTests {
         var p = new ResizePlugin.ResizePlugin();
         Assert.Equal(new Size(20, 40), Run(p, Params(true, "50%", "0"), Fill(40, 80, Color.Green)).Size);
         Assert.Equal(new Size(30, 15), Run(p, Params(true, "30", "0"), Fill(80, 40, Color.Green)).Size);
+        // a side that truncates to 0 keeps 1 pixel
+        Assert.Equal(new Size(10, 1), Run(p, Params(true, "10", "0"), Fill(200, 10, Color.Green)).Size);
+        Assert.Equal(new Size(1, 1), Run(p, Params(false, "1%", "1%"), Fill(50, 50, Color.Green)).Size);
         Panel(p); // a row reopened with the list's own "50%" validates as OK
         p.SetParametersPanelValue(Params(true, "50%", "0"));
         Assert.Equal("OK", report);
@@ -288,8 +291,12 @@ public class PluginTests {
         Assert.False(Ok(resize, true, "big", "0"));
         Assert.False(Ok(resize, false, "40", "0%"));
         Assert.False(Ok(resize, false, "40"));
+        Assert.False(Ok(resize, true, "0", "0"));
+        Assert.False(Ok(resize, false, "40", "-5"));
         var resizePanel = (ResizePlugin.ParametersPanel)Panel(resize);
         resizePanel.cmbResizeSize.Text = "401%";
+        Assert.NotEqual("OK", report);
+        resizePanel.cmbResizeSize.Text = "0";
         Assert.NotEqual("OK", report);
     }
 

@@ -29,8 +29,8 @@ namespace ResizePlugin
         }
         /// <summary>
         /// Mirrors ResizePlugin.CheckParameters and reports through exactly one delegate. A value
-        /// ending in "%" must be 1 to 400. A plain pixel value only has to parse, using the current
-        /// culture.
+        /// ending in "%" must be 1 to 400. A plain pixel value must parse, using the current
+        /// culture, and be at least 1.
         /// </summary>
         public void validateParameters() {
             string val = cmbResizeSize.Text.Trim();
@@ -46,7 +46,7 @@ namespace ResizePlugin
                     val = val.Substring(0,val.Length-1);
                     isForRatio = true;
                 }
-                if (!float.TryParse(val, out value))
+                if (!float.TryParse(val, out value) || (!isForRatio && value < 1))
                 {
                     isvalid = false;
                     msg = "Invalid max width/height value.";
@@ -64,7 +64,7 @@ namespace ResizePlugin
                     val = val.Substring(0,val.Length-1);
                     isForRatio = true;
                 }
-                if (!float.TryParse(val, out value))
+                if (!float.TryParse(val, out value) || (!isForRatio && value < 1))
                 {
                     isvalid = false;
                     msg = "Invalid width value.";
@@ -86,7 +86,7 @@ namespace ResizePlugin
                     val = val.Substring(0, val.Length - 1);
                     isForRatio = true;
                 }
-                if (!float.TryParse(val, out value))
+                if (!float.TryParse(val, out value) || (!isForRatio && value < 1))
                 {
                     isvalid = false;
                     msg = "Invalid height value.";

@@ -56,7 +56,7 @@ namespace ResizePlugin
         {
             Message = "OK";
             // This guards the index casts below. A value of another type throws
-            // InvalidCastException, and a null string throws on EndsWith.
+            // InvalidCastException, and a null string throws on Trim.
             if (parameters == null || parameters.Length != 3)
             {
                 Message = "Invalid Parameter Count";
@@ -64,7 +64,7 @@ namespace ResizePlugin
             }
             
             bool maintainAsRatio = (bool)parameters[0].GetValue();
-            string val = (string)parameters[1].GetValue();
+            string val = ((string)parameters[1].GetValue()).Trim();
             bool isForRatio = false;
             float value;
             bool isvalid = true; ;
@@ -75,7 +75,7 @@ namespace ResizePlugin
                     val = val.Substring(0, val.Length - 1);
                     isForRatio = true;
                 }
-                if (!float.TryParse(val, out value))
+                if (!float.TryParse(val, out value) || (!isForRatio && value < 1))
                 {
                     isvalid = false;
                     Message = "Invalid max width/height value.";
@@ -93,7 +93,7 @@ namespace ResizePlugin
                     val = val.Substring(0, val.Length - 1);
                     isForRatio = true;
                 }
-                if (!float.TryParse(val, out value))
+                if (!float.TryParse(val, out value) || (!isForRatio && value < 1))
                 {
                     isvalid = false;
                     Message = "Invalid width value.";
@@ -106,14 +106,14 @@ namespace ResizePlugin
                         Message = "Width must be between 1% and 400%";
                     }
                 }
-                val = (string)parameters[2].GetValue();
+                val = ((string)parameters[2].GetValue()).Trim();
                 isForRatio = false;
                 if (val.EndsWith("%"))
                 {
                     val = val.Substring(0, val.Length - 1);
                     isForRatio = true;
                 }
-                if (!float.TryParse(val, out value))
+                if (!float.TryParse(val, out value) || (!isForRatio && value < 1))
                 {
                     isvalid = false;
                     Message = "Invalid height value.";
@@ -282,6 +282,9 @@ namespace ResizePlugin
 
             }
 
+            // A side that truncates to 0, such as 1% of a 50 px side, is kept at 1 pixel.
+            x = Math.Max(x, 1);
+            y = Math.Max(y, 1);
         	modifiedImage = new Bitmap(x,y);
 
             // The quality settings must be set before DrawImage to affect it.
@@ -292,6 +295,7 @@ namespace ResizePlugin
             // The whole source is drawn into the whole destination rectangle, so the image is
             // stretched to exactly x by y with no cropping or padding.
             g.DrawImage(img, new Rectangle(0, 0, x, y), new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
+            g.Dispose();
 
             
             return true;
