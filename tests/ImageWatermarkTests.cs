@@ -54,6 +54,10 @@ public class ImageWatermarkTests {
         Color blend = r.GetPixel(45, 40); // mark at 40..59 across, 35..44 down
         Assert.True(System.Math.Abs(blend.R - 64) <= 3 && System.Math.Abs(blend.G - 191) <= 3 && System.Math.Abs(blend.B - 64) <= 3, blend.ToString());
         Assert.Equal(grey.ToArgb(), r.GetPixel(55, 40).ToArgb());
+
+        panel.setIsResize(true);
+        panel.setResizePercentage(1); // 1% of 100 px wide gives a 1x0 mark, kept at 1x1
+        Assert.Equal(new Size(100, 80), PluginTests.Run(plugin, plugin.GetParameters(), PluginTests.Fill(100, 80, grey)).Size);
     }
 
     [Fact]

@@ -194,15 +194,16 @@ namespace ImageWatermark
                     i_W_newWidth = (int)(watermarkImage.Width * Scalefactor);
                 }
 
-                // A percentage so small that a side truncates to 0 makes this Bitmap constructor
-                // throw.
-                resizeImage = new Bitmap(i_W_newWidth, i_W_newHeight);
+                // A percentage so small that a side truncates to 0 keeps that side at 1 pixel, as
+                // the Bitmap constructor throws for 0.
+                resizeImage = new Bitmap(Math.Max(i_W_newWidth, 1), Math.Max(i_W_newHeight, 1));
 
                 Graphics resizeG = Graphics.FromImage(resizeImage);
                 resizeG.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
                 resizeG.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                 resizeG.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 resizeG.DrawImage(watermarkImage, new Rectangle(0, 0, resizeImage.Width, resizeImage.Height), new Rectangle(0, 0, watermarkImage.Width, watermarkImage.Height), GraphicsUnit.Pixel);
+                resizeG.Dispose();
             }
             else
             {
@@ -210,6 +211,7 @@ namespace ImageWatermark
                 // key below also apply to a watermark without alpha.
                 resizeImage = new Bitmap(watermarkImage);
             }
+            watermarkImage.Dispose();
 
 
             int position_x = 0; int position_y = 0;
@@ -336,6 +338,9 @@ namespace ImageWatermark
                 g.RotateTransform(-iRotation);
                 g.TranslateTransform(-position_x - resizeImage.Width / 2, -position_y - resizeImage.Height / 2);
             }
+            g.Dispose();
+            imgAttributes.Dispose();
+            resizeImage.Dispose();
             return true;
         }
 
