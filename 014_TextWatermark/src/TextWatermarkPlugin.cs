@@ -104,11 +104,17 @@ namespace TextWatermark
                 return false;
             }
 
-            // Zero is allowed; only negative borders fail.
+            // Zero is allowed, save with empty text below; only negative borders fail.
             int border = (int)parameters[13].GetValue();
             if (border < 0)
             {
                 Message = "Border size must be positive integer";
+                return false;
+            }
+            // Empty text with no border measures 0 by 0, a box Execute cannot build.
+            if (border == 0 && ((string)parameters[0].GetValue()).Length == 0)
+            {
+                Message = "Watermark text is empty";
                 return false;
             }
 
@@ -255,8 +261,11 @@ namespace TextWatermark
 
             // A 1x1 bitmap exists only to get a Graphics for measuring the text; the size of the
             // watermark box comes from this measurement, not from the target image.
-            Graphics graphics = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap measureImage = new Bitmap(1, 1);
+            Graphics graphics = Graphics.FromImage(measureImage);
             SizeF stringSize = graphics.MeasureString(watermarkText, font);
+            graphics.Dispose();
+            measureImage.Dispose();
             // The box is the measured text plus the border on every side, so border 10 on text
             // measuring 120x30 gives a 140x50 box. Positions and tile steps below use this box
             // size.
@@ -265,6 +274,7 @@ namespace TextWatermark
             // The text is drawn into watermarkImage, but that bitmap is never composited; the
             // final image uses only its width and height.
             watermarkGraphics.DrawString(watermarkText, font, semiTransBrush, 0, 0);
+            watermarkGraphics.Dispose();
             // The output is a new bitmap of the same size, so the source image is left as it was.
             modifiedImage = new Bitmap(img.Width, img.Height);
             int x = 0;
@@ -358,6 +368,10 @@ namespace TextWatermark
                 modifiedImgGraphics.RotateTransform(-rotation);
                 modifiedImgGraphics.TranslateTransform(-(x + watermarkImage.Width / 2), -(y + watermarkImage.Height / 2));
             }
+            modifiedImgGraphics.Dispose();
+            watermarkImage.Dispose();
+            semiTransBrush.Dispose();
+            font.Dispose();
             return true;
         }
         #endregion
