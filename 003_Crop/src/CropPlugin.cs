@@ -196,6 +196,7 @@ namespace Crop
 			Graphics graphic = Graphics.FromImage(modifiedImage);
 			// Both rectangles have the same size, so pixels are copied without scaling.
 			graphic.DrawImage(img, new Rectangle(0, 0, imgWidth, imgHeight), new Rectangle(offsetX, offsetY, imgWidth, imgHeight), GraphicsUnit.Pixel);		
+			graphic.Dispose();
 			
 			return true;
 		}		

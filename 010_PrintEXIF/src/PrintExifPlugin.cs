@@ -327,7 +327,8 @@ namespace PrintEXIF
 
             // A 1x1 bitmap gives a Graphics for measuring only. The drawing loop measures with
             // this same object, so sizes in both passes agree.
-            Graphics g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap measureImage = new Bitmap(1, 1);
+            Graphics g = Graphics.FromImage(measureImage);
 
             //find out the longest title
             float longest = 0;
@@ -498,6 +499,11 @@ namespace PrintEXIF
                     }
                 }
             }
+            g.Dispose();
+            measureImage.Dispose();
+            stringFmt.Dispose();
+            brush.Dispose();
+            font.Dispose();
 
             return true;
         }
