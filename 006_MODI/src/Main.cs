@@ -115,12 +115,8 @@ namespace MODI {
         OPlugin writer;
         public Preset(string _name, ImageModifier[] _modifiers, OPlugin _writer) {
             // A null array throws here; an empty one gives a chain with no modifiers.
-            ImageModifier[] copyOfModifiers = new ImageModifier[_modifiers.Length];
-            for(int i = 0; i < _modifiers.Length; i++) {
-                copyOfModifiers[i] = _modifiers[i].Clone();
-            }
+            SetModifiers(_modifiers);
             name = _name;
-            modifiers = copyOfModifiers;
             writer = _writer.Clone();
         }
         public string GetName() {
