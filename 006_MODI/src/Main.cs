@@ -22,7 +22,6 @@ namespace MODI {
         public void work() {
             System.Net.WebRequest req;
             System.Net.WebResponse res = null;
-            UpdateAvailableDel workerInvoker = new UpdateAvailableDel(mainForm.updateAvailable);
             // Network errors, a missing first line or an unparsable version are all silently
             // ignored.
             try {
@@ -39,7 +38,7 @@ namespace MODI {
                 // Only a strictly greater version prompts; an equal or older one stays silent.
                 if(version > MainForm.programVersion) {
                     // Invoke runs updateAvailable on the UI thread and blocks until it returns.
-                    mainForm.Invoke(workerInvoker, new object[] { updateURL });
+                    mainForm.Invoke(new UpdateAvailableDel(mainForm.updateAvailable), new object[] { updateURL });
                 }
             } catch(System.Exception) {
                 
@@ -170,7 +169,7 @@ namespace MODI {
                     att.Value = p.GetParameterType().ToString();
                     pNode.Attributes.Append(att);
                     att = doc.CreateAttribute("name");
-                    att.Value = p.GetParameterName().ToString();
+                    att.Value = p.GetParameterName();
                     pNode.Attributes.Append(att);
                     att = doc.CreateAttribute("value");
                     att.Value = p.GetValue().ToString();

@@ -331,11 +331,11 @@ namespace MODI
 				{
 					Directory.CreateDirectory(AppDataPath);
 				}
-				if (!File.Exists(AppDataPath+Path.DirectorySeparatorChar+"Presets.xml"))
+				if (!File.Exists(PresetXMLPath))
 				{
 					// A missing file is created with an empty presets root so the load below has
 					// something to parse.
-					File.WriteAllText(AppDataPath+Path.DirectorySeparatorChar+"Presets.xml","<?xml version='1.0'?>\r\n<presets>\r\n</presets>");
+					File.WriteAllText(PresetXMLPath,"<?xml version='1.0'?>\r\n<presets>\r\n</presets>");
 				}
 				
 				//validate XML by importing schema
@@ -464,11 +464,11 @@ namespace MODI
 							}
 							else
 							{
-								Parameter[] tempPluginParameters=ParseParameters(writerNodes[0].ChildNodes);
+								Parameter[] writerParameters=ParseParameters(writerNodes[0].ChildNodes);
 								string errMsg;
-								if(writerPlugin.CheckParameters(tempPluginParameters,out errMsg))
+								if(writerPlugin.CheckParameters(writerParameters,out errMsg))
 								{
-									writerPlugin.SetParameters(tempPluginParameters);
+									writerPlugin.SetParameters(writerParameters);
 								}
 								else
 								{
@@ -620,44 +620,44 @@ namespace MODI
 				Refresh();
 				
 				string errMsg="OK";
-				Image img;
-				Image tmpImg=Image.FromFile((string)dgvFilesList.SelectedRows[0].Cells[1].Value);
+				Image resultImg;
+				Image curImg=Image.FromFile((string)dgvFilesList.SelectedRows[0].Cells[1].Value);
 				bool noExecError=true;
 				
-				System.Drawing.Imaging.PropertyItem[] propertyItems=tmpImg.PropertyItems;
+				System.Drawing.Imaging.PropertyItem[] propertyItems=curImg.PropertyItems;
 				
 				foreach (DataGridViewRow dgvRow in dgvImageModifiers.Rows) 
 				{
 					Plugin.Plugin plugin=((ImageModifier)dgvRow.Cells[0].Value).GetPlugin();
 					try
 					{
-						if(!plugin.Execute(tmpImg,new FileInfo((string)dgvFilesList.SelectedRows[0].Cells[1].Value),((ImageModifier)dgvRow.Cells[0].Value).GetParameters(),out img, out errMsg))
+						if(!plugin.Execute(curImg,new FileInfo((string)dgvFilesList.SelectedRows[0].Cells[1].Value),((ImageModifier)dgvRow.Cells[0].Value).GetParameters(),out resultImg, out errMsg))
 						{
 							throw new Exception(errMsg);
 						}
 					}
 					catch(Exception ex)
 					{
-						errMsg="Error Processing file "+(string)dgvFilesList.SelectedRows[0].Cells[0].Value+" using plugin "+plugin.GetName()+" : "+ex.Message;
+						errMsg="Error Processing file "+dgvFilesList.SelectedRows[0].Cells[0].Value+" using plugin "+plugin.GetName()+" : "+ex.Message;
 						noExecError=false;
 						break;
 					}
 					
 					// The image a plug-in replaced is freed, unless it was handed back.
-					if(img!=tmpImg)
+					if(resultImg!=curImg)
 					{
-						tmpImg.Dispose();
+						curImg.Dispose();
 					}
-					tmpImg=img;
+					curImg=resultImg;
 					// If a plug-in returns an image without metadata, the last known property
 					// items are copied onto it. Otherwise its own items become the source for the
 					// next step.
-					if(tmpImg.PropertyItems==null || tmpImg.PropertyItems.Length==0)
+					if(curImg.PropertyItems==null || curImg.PropertyItems.Length==0)
 					{
 						foreach (System.Drawing.Imaging.PropertyItem p in propertyItems){
 							try
 							{
-								tmpImg.SetPropertyItem(p);
+								curImg.SetPropertyItem(p);
 							}
 							catch(Exception)
 							{
@@ -668,12 +668,12 @@ namespace MODI
 					}
 					else
 					{
-						propertyItems=tmpImg.PropertyItems;
+						propertyItems=curImg.PropertyItems;
 					}
 				}
 				if(noExecError)
 				{
-					imgViewer.setImage(tmpImg);
+					imgViewer.setImage(curImg);
 					imgViewer.Show();
 				}
 				else
@@ -694,8 +694,7 @@ namespace MODI
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop,false) && (!isProcessing))
 			{
-				string[] temp=(string[]) e.Data.GetData(DataFormats.FileDrop);
-				AddFiles(temp);
+				AddFiles((string[]) e.Data.GetData(DataFormats.FileDrop));
 			}
 			
 		}
@@ -1100,7 +1099,7 @@ namespace MODI
 			ImageProcesserWorkerThread.Start();
 		}
 		
-		public void ProcessFilesComplete(bool isSuccessfull,string Message)
+		public void ProcessFilesComplete(bool isSuccessful,string Message)
 		{
 			// Cleared so the close and stop handlers do not act on a finished thread.
 			ImageProcesserWorkerThread=null;
@@ -1110,7 +1109,7 @@ namespace MODI
 			dgvImageModifiers.Enabled=true;
 			cmdStop.Visible=false;
 			MessageBoxIcon mbIcon;
-			if(isSuccessfull)
+			if(isSuccessful)
 			{
 				mbIcon=MessageBoxIcon.Information;
 			}
@@ -1258,16 +1257,16 @@ namespace MODI
 					UpdateProcessingProgressDelegate UpdateProcessingProgress=new UpdateProcessingProgressDelegate(mainForm.UpdateProcessingProgress);
 					try
 					{
-						Image tmpImg;
+						Image resultImg;
 						foreach (DataGridViewRow dgvRow in mainForm.dgvFilesList.Rows)
 						{
 							curFile=dgvRow.Cells[1].Value.ToString();
 							// The progress value is the 1-based file number, and the maximum was
 							// set to the row count when the batch started.
 							mainForm.Invoke(UpdateProcessingProgress,new object[] { curFileNum, "Processing file"+curFile});
-							Image tempImg=Image.FromFile((string)dgvRow.Cells[1].Value);	
+							Image curImg=Image.FromFile((string)dgvRow.Cells[1].Value);	
 							
-							System.Drawing.Imaging.PropertyItem[] propertyItems=tempImg.PropertyItems;
+							System.Drawing.Imaging.PropertyItem[] propertyItems=curImg.PropertyItems;
 							
 							foreach (DataGridViewRow dgvRowImage in mainForm.dgvImageModifiers.Rows) 
 							{
@@ -1275,7 +1274,7 @@ namespace MODI
 								mainForm.Invoke(UpdateProcessingProgress,new object[] { curFileNum, "Processing file"+curFile+" using plugin "+plugin.GetName()});
 								try
 								{
-									if(!plugin.Execute(tempImg,new FileInfo((string)dgvRow.Cells[1].Value),((ImageModifier)dgvRowImage.Cells[0].Value).GetParameters(),out tmpImg, out errMsg))
+									if(!plugin.Execute(curImg,new FileInfo((string)dgvRow.Cells[1].Value),((ImageModifier)dgvRowImage.Cells[0].Value).GetParameters(),out resultImg, out errMsg))
 									{
 										throw new Exception(errMsg);
 									}
@@ -1289,19 +1288,19 @@ namespace MODI
 								
 								
 								// The image a plug-in replaced is freed, unless it was handed back.
-								if(tmpImg!=tempImg)
+								if(resultImg!=curImg)
 								{
-									tempImg.Dispose();
+									curImg.Dispose();
 								}
-								tempImg=tmpImg;
+								curImg=resultImg;
 								// Same metadata carry-over as the preview: missing property items
 								// are restored from the previous step.
-								if(tempImg.PropertyItems==null || tempImg.PropertyItems.Length==0)
+								if(curImg.PropertyItems==null || curImg.PropertyItems.Length==0)
 								{
 									foreach (System.Drawing.Imaging.PropertyItem p in propertyItems){
 										try
 										{
-											tempImg.SetPropertyItem(p);
+											curImg.SetPropertyItem(p);
 										}
 										catch(Exception)
 										{
@@ -1312,7 +1311,7 @@ namespace MODI
 								}
 								else
 								{
-									propertyItems=tempImg.PropertyItems;
+									propertyItems=curImg.PropertyItems;
 								}
 							}
 							if(!noError)
@@ -1332,11 +1331,11 @@ namespace MODI
 									throw new Exception(errMsg);
 								}
 							}
-							if(!mainForm.getCurrentWriter().Save(tempImg,outPath,fileName,out errMsg))
+							if(!mainForm.getCurrentWriter().Save(curImg,outPath,fileName,out errMsg))
 							{
 								throw new Exception(errMsg);
 							}
-							tempImg.Dispose();
+							curImg.Dispose();
 							curFileNum++;
 						}
 					}
@@ -1360,9 +1359,8 @@ namespace MODI
 					}
 				}
 				
-				ProcessFilesCompleteDelegate ProcessFilesComplete=new ProcessFilesCompleteDelegate(mainForm.ProcessFilesComplete);
 				// Completion is marshalled to the UI thread through Invoke.
-				mainForm.Invoke(ProcessFilesComplete,new object[] { noError, errMsg});
+				mainForm.Invoke(new ProcessFilesCompleteDelegate(mainForm.ProcessFilesComplete),new object[] { noError, errMsg});
 			}
 		}
 		
@@ -1409,16 +1407,16 @@ namespace MODI
 		public void loadPreset(string presetName)
 		{
 			Preset tempPreset=presets.getPreset(presetName);
-			ImageModifier[] imgModifier=tempPreset.GetModifiers();
+			ImageModifier[] imgModifiers=tempPreset.GetModifiers();
 			
-			if(imgModifier==null)
+			if(imgModifiers==null)
 			{
 				MessageBox.Show("Cannot find preset: "+presetName);
 			}
 			else
 			{
 				dgvImageModifiers.Rows.Clear();
-				foreach (ImageModifier imgM in imgModifier)
+				foreach (ImageModifier imgM in imgModifiers)
 				{
 					object[] o=new object[1];
 					o[0]=imgM;
@@ -1433,7 +1431,7 @@ namespace MODI
 				{
 					// The writer is matched by type and the preset's parameters are copied onto
 					// the listed instance. Changing the selection also updates currentWriter.
-					if(((OPlugin)cbWriterList.Items[i]).GetType().Equals(writer.GetType()))
+					if(cbWriterList.Items[i].GetType().Equals(writer.GetType()))
 					{
 						cbWriterList.SelectedIndex=i;
 						((OPlugin)cbWriterList.SelectedItem).SetParameters(writer.GetParameters());
@@ -2044,7 +2042,7 @@ namespace MODI
 						{
 							mainForm.Invoke(UpdateProcessingProgress,new object[] { 0, "Generating thumbnail of file"+fileRow[0]});
 							Image img=null;
-							Image imgTmp=null;
+							Image thumbnail=null;
 							try 
 							{
 								img=Image.FromFile((string)fileRow[1]);
@@ -2061,11 +2059,11 @@ namespace MODI
 							// width 200.
 							if(img.Size.Height>img.Size.Width)
 							{
-								imgTmp=resize(img,200,(int)(200/((float)img.Height)*img.Width));
+								thumbnail=resize(img,200,(int)(200/((float)img.Height)*img.Width));
 							}
 							else
 							{
-								imgTmp=resize(img,(int)(200/((float)img.Width)*img.Height),200);
+								thumbnail=resize(img,(int)(200/((float)img.Width)*img.Height),200);
 							}
 							try
 							{
@@ -2075,13 +2073,13 @@ namespace MODI
 								// and the empty catch below then leaves the thumbnail unrotated.
 								switch (img.GetPropertyItem(274).Value[0] | img.GetPropertyItem(274).Value[1]) {
 									case 3:
-										imgTmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
+										thumbnail.RotateFlip(RotateFlipType.Rotate180FlipNone);
 										break;
 									case 6:
-										imgTmp.RotateFlip(RotateFlipType.Rotate90FlipNone);
+										thumbnail.RotateFlip(RotateFlipType.Rotate90FlipNone);
 										break;
 									case 8:
-										imgTmp.RotateFlip(RotateFlipType.Rotate270FlipNone);
+										thumbnail.RotateFlip(RotateFlipType.Rotate270FlipNone);
 										break;
 								}
 								
@@ -2092,7 +2090,7 @@ namespace MODI
 							img.Dispose();
 							try
 							{
-								mainForm.Invoke(new SetThumbnailDelegate(mainForm.SetThumbnail),new object[] { (string)fileRow[1], imgTmp });
+								mainForm.Invoke(new SetThumbnailDelegate(mainForm.SetThumbnail),new object[] { fileRow[1], thumbnail });
 							}
 							catch(Exception)
 							{
