@@ -126,10 +126,10 @@ using Plugin;
 			}
 			
 			// The value at index 0 must box an int, or the cast throws.
-			int tmpQuantity = (int)parameters[0].GetValue();
+			int tmpQuality = (int)parameters[0].GetValue();
 			
 			//Check Quality
-			if ((tmpQuantity < 1) || (tmpQuantity > 100))
+			if ((tmpQuality < 1) || (tmpQuality > 100))
 			{
 				Message = "Quality must be an integer between 1 and 100";
 				return false;

@@ -181,15 +181,15 @@ namespace DrameRex
 			
 			if (!txtMaxSize.Text.Trim().Equals(""))
         	{
-				float MaxSzie;
-        		if (float.TryParse(txtMaxSize.Text.Trim(),out MaxSzie))
+				float maxSize;
+        		if (float.TryParse(txtMaxSize.Text.Trim(),out maxSize))
         		{
 	        		// Units are powers of 1024, and the cast drops any fraction: 1.5 MB gives
 	        		// 1572864 bytes.
 	        		if (rbKB.Checked == true)
-	        			jpgWriter.maxSize = (long)(MaxSzie*1024);
+	        			jpgWriter.maxSize = (long)(maxSize*1024);
 	        		else
-	        			jpgWriter.maxSize = (long)(MaxSzie*1024*1024);
+	        			jpgWriter.maxSize = (long)(maxSize*1024*1024);
         		}
         		
         		

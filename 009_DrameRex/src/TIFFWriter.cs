@@ -212,8 +212,8 @@ using Plugin;
 			
 			// Held here so that a failed append still closes them.
 			FileStream fs = null;
-			Image tImg = null;
-			Image tImg1 = null;
+			Image existingImage = null;
+			Image multipage = null;
 			
 			try
 			{
@@ -239,29 +239,29 @@ using Plugin;
 						// The stream stays open during the rebuild because Image.FromStream reads
 						// frames from it.
 						fs = File.Open(tempFileName,FileMode.Open,FileAccess.ReadWrite);
-						tImg = Image.FromStream(fs);
-						tImg.SelectActiveFrame(FrameDimension.Page,0);
+						existingImage = Image.FromStream(fs);
+						existingImage.SelectActiveFrame(FrameDimension.Page,0);
 						
 						// The first old page, copied into a new Bitmap and saved with MultiFrame,
 						// starts a new file. The remaining old pages follow, and the new image
 						// goes last. A 3-page file becomes 4 pages.
-						tImg1 = new Bitmap(tImg);
-						tImg1.Save(fullFileName,currentCodec,myEncoderParameters);
+						multipage = new Bitmap(existingImage);
+						multipage.Save(fullFileName,currentCodec,myEncoderParameters);
 						
-						int framesCount = tImg.GetFrameCount(FrameDimension.Page);
+						int framesCount = existingImage.GetFrameCount(FrameDimension.Page);
 
 						myEncoderParameters.Param[1] = new EncoderParameter(Encoder.SaveFlag,(long)EncoderValue.FrameDimensionPage);
 						
 						for (int i = 1; i < framesCount; i++)
 				        {
-				            tImg.SelectActiveFrame(FrameDimension.Page, i);
-				            saveAdd(tImg1,tImg,fullFileName,myEncoderParameters);
+				            existingImage.SelectActiveFrame(FrameDimension.Page, i);
+				            saveAdd(multipage,existingImage,fullFileName,myEncoderParameters);
 				        }
-						saveAdd(tImg1,img,fullFileName,myEncoderParameters);
+						saveAdd(multipage,img,fullFileName,myEncoderParameters);
 						
 						
-						tImg1.Dispose();
-						tImg.Dispose();
+						multipage.Dispose();
+						existingImage.Dispose();
 				        fs.Close();
 				        
 				        // Deleted only after the stream is closed, since an open file cannot be
@@ -296,8 +296,8 @@ using Plugin;
 		
 			} catch (Exception er) {
 				
-				if (tImg1 != null) tImg1.Dispose();
-				if (tImg != null) tImg.Dispose();
+				if (multipage != null) multipage.Dispose();
+				if (existingImage != null) existingImage.Dispose();
 				if (fs != null) fs.Close();
 				Message = er.Message;
 				return false;

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Forms;
 
@@ -25,16 +26,16 @@ namespace DrameRex
         {
             txtPrependText.Text = prependFilename;
 
-            // Must mirror CmdSaveClick: 2 maps to index 1 (LZW), 6 to index 0 (none). Any other
+            // Must mirror CmdSaveClick: LZW maps to index 1, None to index 0. Any other
             // value leaves the combo selection as it was.
             switch(compression)
             {
-                case 2L:
+                case (long)EncoderValue.CompressionLZW:
                     // LZW
                     cbCompression.SelectedIndex = 1;
                     break;
 
-                case 6L:
+                case (long)EncoderValue.CompressionNone:
                     //none
                     cbCompression.SelectedIndex = 0;
                     break;
@@ -113,12 +114,12 @@ namespace DrameRex
             {
                 case 0:
                     //none
-                    writer.compression = 6L;
+                    writer.compression = (long)EncoderValue.CompressionNone;
                     break;
 
                 case 1:
                     // LZW
-                    writer.compression = 2L;
+                    writer.compression = (long)EncoderValue.CompressionLZW;
                     break;
             }
 
