@@ -177,13 +177,12 @@ namespace AutoLevel
             }
             else
             {
-                float temp, temp2, C1, C2;
-                // temp2 is the upper bound of the channel ramp and temp is the lower bound.
+                float lower, upper, C1, C2;
                 if (L < 0.5)
-                    temp2 = L * (1 + S);
+                    upper = L * (1 + S);
                 else
-                    temp2 = (L + S) - (L * S);
-                temp = 2 * L - temp2;
+                    upper = (L + S) - (L * S);
+                lower = 2 * L - upper;
                 // Red, green and blue sample the hue a third of a turn apart; the checks below
                 // wrap each sample back into 0 to 1.
                 C1 = H + 1.0f / 3.0f;
@@ -201,11 +200,9 @@ namespace AutoLevel
                     C2--;
                 if (C3 > 1)
                     C3--;
-                // The arguments are passed as (hue sample, upper, lower), matching the parameter
-                // order of test.
-                C1 = test(C1, temp2, temp) * 255;
-                C2 = test(C2, temp2, temp) * 255;
-                C3 = test(C3, temp2, temp) * 255;
+                C1 = hueToChannel(C1, upper, lower) * 255;
+                C2 = hueToChannel(C2, upper, lower) * 255;
+                C3 = hueToChannel(C3, upper, lower) * 255;
                 return Color.FromArgb(255 << 24 | (int)C1 << 16 | (int)C2 << 8 | (int)C3);
             }
         }
@@ -214,18 +211,18 @@ namespace AutoLevel
         /// Piecewise hue-to-channel ramp: it rises over the first sixth, holds at the upper value
         /// up to one half, falls until two thirds (0.6666667), then holds at the lower value.
         /// </summary>
-        public float test(float temp3, float temp, float temp2)
+        public float hueToChannel(float hue, float upper, float lower)
         {
-            float temp0 = temp3;
-            if ((6 * temp0) < 1)
-                temp0 = (temp2 + ((temp - temp2) * 6 * temp0));
-            else if ((2 * temp0) < 1)
-                temp0 = temp;
-            else if ((3 * temp0) < 2)
-                temp0 = (temp2 + (temp - temp2) * (0.6666667f - temp0) * 6);
+            float result = hue;
+            if ((6 * result) < 1)
+                result = (lower + ((upper - lower) * 6 * result));
+            else if ((2 * result) < 1)
+                result = upper;
+            else if ((3 * result) < 2)
+                result = (lower + (upper - lower) * (0.6666667f - result) * 6);
             else
-                temp0 = temp2;
-            return temp0;
+                result = lower;
+            return result;
         }
     }
 }
