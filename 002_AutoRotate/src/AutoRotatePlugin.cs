@@ -157,9 +157,7 @@ namespace AutoRotate
                 case 3:
                 case 6:
                 case 8:
-                    byte orientation_value = (byte)orientation;
-
-                    switch (orientation_value)
+                    switch (orientation)
                     {
                         case 3:
                             img.RotateFlip(RotateFlipType.Rotate180FlipNone);
@@ -182,10 +180,10 @@ namespace AutoRotate
                     // After the pixels are turned, the stored orientation is overwritten with 0
                     // and written back, so the old value is not applied again on top of the turned
                     // pixels.
-                    PropertyItem propertyItem0x112 = modifiedImage.GetPropertyItem(0x112);
-                    propertyItem0x112.Value[0] = 0;
+                    PropertyItem orientationItem = modifiedImage.GetPropertyItem(0x112);
+                    orientationItem.Value[0] = 0;
                     modifiedImage.RemovePropertyItem(0x112);
-                    modifiedImage.SetPropertyItem(propertyItem0x112);
+                    modifiedImage.SetPropertyItem(orientationItem);
                     return true;
                 default:
                     modifiedImage = img;
@@ -214,10 +212,10 @@ namespace AutoRotate
                 // lookup is ignored.
                 try
                 {
-                    PropertyItem propertyItem0x112 = modifiedImage.GetPropertyItem(0x112);
-                    propertyItem0x112.Value[0] = 0;
+                    PropertyItem orientationItem = modifiedImage.GetPropertyItem(0x112);
+                    orientationItem.Value[0] = 0;
                     modifiedImage.RemovePropertyItem(0x112);
-                    modifiedImage.SetPropertyItem(propertyItem0x112);
+                    modifiedImage.SetPropertyItem(orientationItem);
                 }
                 catch (Exception) { }
                 return true;
@@ -243,10 +241,10 @@ namespace AutoRotate
                 }
                 try
                 {
-                    PropertyItem propertyItem0x112 = modifiedImage.GetPropertyItem(0x112);
-                    propertyItem0x112.Value[0] = 0;
+                    PropertyItem orientationItem = modifiedImage.GetPropertyItem(0x112);
+                    orientationItem.Value[0] = 0;
                     modifiedImage.RemovePropertyItem(0x112);
-                    modifiedImage.SetPropertyItem(propertyItem0x112);
+                    modifiedImage.SetPropertyItem(orientationItem);
                 }
                 catch (Exception) { }
                 return true;
@@ -265,10 +263,10 @@ namespace AutoRotate
 
             try
             {
-                PropertyItem propertyItem0x112 = modifiedImage.GetPropertyItem(0x112);
-                propertyItem0x112.Value[0] = 0;
+                PropertyItem orientationItem = modifiedImage.GetPropertyItem(0x112);
+                orientationItem.Value[0] = 0;
                 modifiedImage.RemovePropertyItem(0x112);
-                modifiedImage.SetPropertyItem(propertyItem0x112);
+                modifiedImage.SetPropertyItem(orientationItem);
             }
             catch (Exception) { }
             return true;
