@@ -72,12 +72,12 @@ namespace Crop
 				return false;
 			} 			
 
-			string str = (string)parameters[3].GetValue();
+			string location = (string)parameters[3].GetValue();
 			
 			// The match is case-sensitive. These nine names are the panel's button names without
 			// their "cmd" prefix.
-			if (!str.Equals("TopLeft") && !str.Equals("Top") && !str.Equals("TopRight") && !str.Equals("Left") && !str.Equals("Center") &&
-			    !str.Equals("Right") && !str.Equals("BottomLeft") && !str.Equals("Bottom") && !str.Equals("BottomRight")) {
+			if (!location.Equals("TopLeft") && !location.Equals("Top") && !location.Equals("TopRight") && !location.Equals("Left") && !location.Equals("Center") &&
+			    !location.Equals("Right") && !location.Equals("BottomLeft") && !location.Equals("Bottom") && !location.Equals("BottomRight")) {
 				Message = "Invalid Location";
 				return false;
 			}
