@@ -118,20 +118,20 @@ namespace NearIR
 			// Scratch buffer that holds the horizontal blur pass before the vertical pass.
 			Bitmap workImage = new Bitmap(img.Width,img.Height);
 
-			BitmapData workImageData = ((Bitmap)modifiedImage).LockBits(new Rectangle(0, 0, modifiedImage.Width, modifiedImage.Height),
+			BitmapData modifiedImageData = ((Bitmap)modifiedImage).LockBits(new Rectangle(0, 0, modifiedImage.Width, modifiedImage.Height),
 				ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-			BitmapData orgImagedData = ((Bitmap)img).LockBits(new Rectangle(0, 0, modifiedImage.Width, modifiedImage.Height),
+			BitmapData orgImageData = ((Bitmap)img).LockBits(new Rectangle(0, 0, modifiedImage.Width, modifiedImage.Height),
 				ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-			BitmapData workImage2Data = workImage.LockBits(new Rectangle(0, 0, modifiedImage.Width, modifiedImage.Height),
+			BitmapData workImageData = workImage.LockBits(new Rectangle(0, 0, modifiedImage.Width, modifiedImage.Height),
 					ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
-			double solt = 0;
+			double grey = 0;
 			
 			unsafe
 			{
-				byte * workImagePixel = (byte *)(void *)workImageData.Scan0;
-				byte * orgImagePix = (byte *) (void *)orgImagedData.Scan0;
-				byte * workImage2Pixel = (byte *) (void *)workImage2Data.Scan0;
+				byte * modifiedImagePixel = (byte *)(void *)modifiedImageData.Scan0;
+				byte * orgImagePix = (byte *) (void *)orgImageData.Scan0;
+				byte * workImagePixel = (byte *) (void *)workImageData.Scan0;
 
 				int scanline;
 				int pR;
@@ -144,7 +144,7 @@ namespace NearIR
 					for(int y=0;y< img.Height;y++){
 						// Stride may include row padding, so rows are addressed by Stride rather
 						// than width*3.
-						scanline = x*3 + y*orgImagedData.Stride;
+						scanline = x*3 + y*orgImageData.Stride;
 						pR = orgImagePix[scanline+2];
 						pG = orgImagePix[scanline+1];
 						pB = orgImagePix[scanline  ];
@@ -152,15 +152,15 @@ namespace NearIR
 						// Weighted grey favouring green and subtracting blue, clamped to 0..255.
 						// Grey 100 gives (80+300-60)/3 = 106; pure blue goes negative and clamps
 						// to 0.
-						solt = ((pR * 0.8f + 3 * pG -0.6f*pB) / 3f);
-						if(solt<0){
-							solt = 0;
-						}else if(solt>255){
-							solt=255;
+						grey = ((pR * 0.8f + 3 * pG -0.6f*pB) / 3f);
+						if(grey<0){
+							grey = 0;
+						}else if(grey>255){
+							grey=255;
 						}
-						workImagePixel[scanline+2] = (byte)solt;
-						workImagePixel[scanline+1] = (byte)solt;
-						workImagePixel[scanline  ] = (byte)solt;
+						modifiedImagePixel[scanline+2] = (byte)grey;
+						modifiedImagePixel[scanline+1] = (byte)grey;
+						modifiedImagePixel[scanline  ] = (byte)grey;
 					}
 				}
 				// Step2 : Blur effect
@@ -168,13 +168,13 @@ namespace NearIR
 				int arraySize = (int)Math.Ceiling(2*radius)+1;
 				// Kernel width grows with radius: 4.9 gives ceil(9.8)+1 = 11 taps.
 				double[] filter = new double[arraySize];
-				double sntSum = 0;
+				double kernelSum = 0;
 
 				for(int f=0; f<arraySize;f++){
 					double fMean = (arraySize-1)/2.0;
 					filter[f] = 1.0/Math.Sqrt(2.0*Math.PI*radius) *
 						Math.Pow(Math.E, -((fMean-f)*(fMean-f))/(2*radius*radius));
-					sntSum += filter[f];
+					kernelSum += filter[f];
 				}
 				double blurR = 0;
 				double blurG = 0;
@@ -195,20 +195,20 @@ namespace NearIR
 	            				skipped += filter[f];
 	            				continue;
 	            			}
-	            			scanline = x*3 + workImageData.Stride * wY;
-	            			pR = workImagePixel[scanline+2];
-							pG = workImagePixel[scanline+1];
-							pB = workImagePixel[scanline  ];
+	            			scanline = x*3 + modifiedImageData.Stride * wY;
+	            			pR = modifiedImagePixel[scanline+2];
+							pG = modifiedImagePixel[scanline+1];
+							pB = modifiedImagePixel[scanline  ];
 	            			blurR += pR * filter[f];
 		                    blurG += pG * filter[f];
 		                    blurB += pB * filter[f];
 	            		}
-	            		scanline = wX*3 + workImage2Data.Stride * wY;
+	            		scanline = wX*3 + workImageData.Stride * wY;
 	            		// Dividing by the weights of the taps used normalises them, so taps skipped
 	            		// at the image border do not darken border pixels.
-	            		workImage2Pixel[scanline+2] = (byte)(blurR/(sntSum-skipped));
-	            		workImage2Pixel[scanline+1] = (byte)(blurG/(sntSum-skipped));
-	            		workImage2Pixel[scanline  ] = (byte)(blurB/(sntSum-skipped));
+	            		workImagePixel[scanline+2] = (byte)(blurR/(kernelSum-skipped));
+	            		workImagePixel[scanline+1] = (byte)(blurG/(kernelSum-skipped));
+	            		workImagePixel[scanline  ] = (byte)(blurB/(kernelSum-skipped));
 	            	}
 	            }
 				double blurR2 = 0;
@@ -216,8 +216,8 @@ namespace NearIR
 	            double blurB2 = 0;
 	            // The vertical pass reads a copy of the horizontal result, so the rows it has
 	            // already written do not feed the rows below them.
-	            byte[] workImage2Copy = new byte[workImage2Data.Stride * modifiedImage.Height];
-	            System.Runtime.InteropServices.Marshal.Copy(workImage2Data.Scan0, workImage2Copy, 0, workImage2Copy.Length);
+	            byte[] workImageCopy = new byte[workImageData.Stride * modifiedImage.Height];
+	            System.Runtime.InteropServices.Marshal.Copy(workImageData.Scan0, workImageCopy, 0, workImageCopy.Length);
 	            for(int wX=0; wX< modifiedImage.Width;wX++){
 	            	for(int wY=0; wY< modifiedImage.Height;wY++){
 	            		blurR2 = 0;
@@ -230,18 +230,18 @@ namespace NearIR
 	            				skipped += filter[f];
 	            				continue;
 	            			}
-	            			scanline = wX*3 + workImage2Data.Stride * y;
-	            			pR = workImage2Copy[scanline+2];
-							pG = workImage2Copy[scanline+1];
-							pB = workImage2Copy[scanline  ];
+	            			scanline = wX*3 + workImageData.Stride * y;
+	            			pR = workImageCopy[scanline+2];
+							pG = workImageCopy[scanline+1];
+							pB = workImageCopy[scanline  ];
 	            			blurR2 += pR * filter[f];
 		                    blurG2 += pG * filter[f];
 		                    blurB2 += pB * filter[f];
 	            		}
-	            		scanline = wX*3 + workImage2Data.Stride * wY;
-	            		workImage2Pixel[scanline+2] = (byte)(blurR2/(sntSum-skipped));
-	            		workImage2Pixel[scanline+1] = (byte)(blurG2/(sntSum-skipped));
-	            		workImage2Pixel[scanline  ] = (byte)(blurB2/(sntSum-skipped));
+	            		scanline = wX*3 + workImageData.Stride * wY;
+	            		workImagePixel[scanline+2] = (byte)(blurR2/(kernelSum-skipped));
+	            		workImagePixel[scanline+1] = (byte)(blurG2/(kernelSum-skipped));
+	            		workImagePixel[scanline  ] = (byte)(blurB2/(kernelSum-skipped));
 	            	}
 	            }
 	   
@@ -250,31 +250,31 @@ namespace NearIR
 				
 				for(int sX=0;sX< img.Width;sX++){
 					for(int sY=0;sY< img.Height;sY++){
-						scanline = sX*3 + sY*workImageData.Stride;
+						scanline = sX*3 + sY*modifiedImageData.Stride;
 						// Screen-style glow: m*(255-p*b)/255 + p*b. With m=100, b=200 and p=0.6
 						// this gives 52.9+120 = 172. Only the blue byte is computed because all
 						// three channels hold the same grey.
-						workImagePixel[scanline  ]=(byte)((255f-percentage*workImage2Pixel[scanline  ])/255f*workImagePixel[scanline  ]+percentage*workImage2Pixel[scanline  ]);
+						modifiedImagePixel[scanline  ]=(byte)((255f-percentage*workImagePixel[scanline  ])/255f*modifiedImagePixel[scanline  ]+percentage*workImagePixel[scanline  ]);
 						
 						// Shadow pulls darker pixels down harder. With s=20 and m=172 it subtracts
 						// 83/235*20 = 7, giving 164. The result never rises, so only the lower
 						// bound needs clamping.
-						int rScrRlt = (int)(workImagePixel[scanline  ] - ((255f- workImagePixel[scanline  ])/(255f-shadow)*shadow));
+						int rScrRlt = (int)(modifiedImagePixel[scanline  ] - ((255f- modifiedImagePixel[scanline  ])/(255f-shadow)*shadow));
 						if(rScrRlt <0){
 							rScrRlt = 0;
 						}
 						
 						// Writes the single grey result back to all three channels.
-						workImagePixel[scanline+1]=(byte)rScrRlt;
-						workImagePixel[scanline+2]=(byte)rScrRlt;
-						workImagePixel[scanline  ]=(byte)rScrRlt;
+						modifiedImagePixel[scanline+1]=(byte)rScrRlt;
+						modifiedImagePixel[scanline+2]=(byte)rScrRlt;
+						modifiedImagePixel[scanline  ]=(byte)rScrRlt;
 					}
 				}
 				
 			}
-			((Bitmap)modifiedImage).UnlockBits(workImageData);
-			((Bitmap)img).UnlockBits(orgImagedData);
-			workImage.UnlockBits(workImage2Data);
+			((Bitmap)modifiedImage).UnlockBits(modifiedImageData);
+			((Bitmap)img).UnlockBits(orgImageData);
+			workImage.UnlockBits(workImageData);
 			workImage.Dispose();
 			
 			return true;
