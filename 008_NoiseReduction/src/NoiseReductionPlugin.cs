@@ -141,7 +141,6 @@ namespace NoiseReduction
 
             // Define the neighborhood size
             int neighborhoodSize = 5;
-            Random random = new Random();
 
             // Define the neighborhood bounds
             int minX = -(neighborhoodSize / 2);
