@@ -163,7 +163,7 @@ namespace PrintFileName
 		public void updatePreview()
 		{
 
-			string Watermark2 = "FileName.jpg";
+			string sampleText = "FileName.jpg";
 
 
 			// The alpha comes from the track bar (1..100) and replaces the top byte of the picked
@@ -201,20 +201,20 @@ namespace PrintFileName
 			    if (oneFont==null)  { andaSurface.Dispose(); andaCanvasImage.Dispose(); return; }
 
 		      
-		      SizeF textSize = andaSurface.MeasureString(Watermark2, oneFont , int.MaxValue);
-		      int Width = (int)textSize.Width;
-		      int Height = (int)textSize.Height;
+		      SizeF textSize = andaSurface.MeasureString(sampleText, oneFont , int.MaxValue);
+		      int textWidth = (int)textSize.Width;
+		      int textHeight = (int)textSize.Height;
 		      
 		      
-			      textSize = andaSurface.MeasureString(Watermark2, oneFont , int.MaxValue);		      
-			      maxWidth  = Math.Max( maxWidth , Width);
-			      maxHeight  +=  Height;
+			      textSize = andaSurface.MeasureString(sampleText, oneFont , int.MaxValue);		      
+			      maxWidth  = Math.Max( maxWidth , textWidth);
+			      maxHeight  +=  textHeight;
 			      maxWidth = (int)Math.Max(maxWidth, textSize.Width);
 			      maxHeight = (int)Math.Max(maxHeight, textSize.Height);
 			      
 		      SolidBrush oneBrush =new SolidBrush(newColor);
 		      
-		      		  andaSurface.DrawString(Watermark2, oneFont, oneBrush, (int)((width-maxWidth)/2), (int)((height-maxHeight)/2));
+		      		  andaSurface.DrawString(sampleText, oneFont, oneBrush, (int)((width-maxWidth)/2), (int)((height-maxHeight)/2));
 		      oneBrush.Dispose();
 		      oneFont.Dispose();
 		      andaSurface.Dispose();

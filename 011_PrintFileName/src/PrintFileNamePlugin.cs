@@ -32,19 +32,19 @@ namespace PrintFileName {
             // and Execute all read these 13 entries by index, so reordering or inserting one means
             // updating every index. int.Parse throws if an offset box does not hold a whole
             // number.
-            return new Parameter[] { new Parameter(((int)0).GetType(), "color", tmpColor.ToArgb()),
-                                         new Parameter(((int)0).GetType(), "opacity", tmpOpacity),
+            return new Parameter[] { new Parameter(0.GetType(), "color", tmpColor.ToArgb()),
+                                         new Parameter(0.GetType(), "opacity", tmpOpacity),
                                          new Parameter("String".GetType(), "Watermark Location", tmpWatermarkLocation),
                                          new Parameter("String".GetType(), "Font Name", tmpFont.FontFamily.Name),
-                                         new Parameter(((float)0f).GetType(), "Font Size", tmpFont.Size),
+                                         new Parameter(0f.GetType(), "Font Size", tmpFont.Size),
                                          new Parameter(((byte)0).GetType(), "Font Charset", tmpFont.GdiCharSet),
-                                         new Parameter(((bool)true).GetType(), "Font Vertical", tmpFont.GdiVerticalFont),
-                                         new Parameter(((bool)true).GetType(), "Font Bold", tmpFont.Bold),
-                                         new Parameter(((bool)true).GetType(), "Font Italic", tmpFont.Italic),
-                                         new Parameter(((bool)true).GetType(), "Font Underline", tmpFont.Underline),
-                                         new Parameter(((bool)true).GetType(), "Font Strikeout", tmpFont.Strikeout),
-                                         new Parameter(((int)0).GetType(), "OffsetX", int.Parse(parametersPanel.txtOffsetX.Text)),
-                                         new Parameter(((int)0).GetType(), "OffsetY", int.Parse(parametersPanel.txtOffsetY.Text)),
+                                         new Parameter(true.GetType(), "Font Vertical", tmpFont.GdiVerticalFont),
+                                         new Parameter(true.GetType(), "Font Bold", tmpFont.Bold),
+                                         new Parameter(true.GetType(), "Font Italic", tmpFont.Italic),
+                                         new Parameter(true.GetType(), "Font Underline", tmpFont.Underline),
+                                         new Parameter(true.GetType(), "Font Strikeout", tmpFont.Strikeout),
+                                         new Parameter(0.GetType(), "OffsetX", int.Parse(parametersPanel.txtOffsetX.Text)),
+                                         new Parameter(0.GetType(), "OffsetY", int.Parse(parametersPanel.txtOffsetY.Text)),
             };
         }
 
@@ -169,13 +169,13 @@ namespace PrintFileName {
             Message = "OK";
 
             String txt = fi.Name;
-            int letterWidth = 0;
-            int letterHeight = 0; 
+            int textWidth = 0;
+            int textHeight = 0; 
 
             int opacity = (int)parameters[1].GetValue();
 
-            int txtOffsetX = (int)parameters[11].GetValue();
-            int txtOffsetY = (int)parameters[12].GetValue();
+            int offsetX = (int)parameters[11].GetValue();
+            int offsetY = (int)parameters[12].GetValue();
 
             // Alpha comes from opacity as 255 * opacity / 100 with integer division, so 100 gives
             // 255 and 50 gives 127. Only the RGB bits of the stored colour are kept, and any alpha
@@ -194,8 +194,8 @@ namespace PrintFileName {
             stringSize = tmpG.MeasureString(txt, tmpFont, Int32.MaxValue);
             tmpG.Dispose();
             tmpBitmap.Dispose();
-            letterHeight = (int)stringSize.Height;
-            letterWidth = (int)stringSize.Width;
+            textHeight = (int)stringSize.Height;
+            textWidth = (int)stringSize.Width;
 
             int tmpPosX = 0;
             int tmpPosY = 0;
@@ -209,35 +209,35 @@ namespace PrintFileName {
                 // Centring uses integer division. For example, an 800 px image with 300 px of text
                 // gives x = 250. Text wider than the image gives a negative x, and the text is
                 // clipped at both edges.
-                tmpPosX = (img.Width - letterWidth) / 2;
+                tmpPosX = (img.Width - textWidth) / 2;
                 tmpPosY = 0;
             } else if (tmpWatermarkLocation.Equals("TopRight")) {
-                tmpPosX = img.Width - letterWidth;
+                tmpPosX = img.Width - textWidth;
                 tmpPosY = 0;
             } else if (tmpWatermarkLocation.Equals("Left")) {
                 tmpPosX = 0;
-                tmpPosY = (img.Height - letterHeight) / 2;
+                tmpPosY = (img.Height - textHeight) / 2;
             } else if (tmpWatermarkLocation.Equals("Center")) {
-                tmpPosX = (img.Width - letterWidth) / 2;
-                tmpPosY = (img.Height - letterHeight) / 2;
+                tmpPosX = (img.Width - textWidth) / 2;
+                tmpPosY = (img.Height - textHeight) / 2;
             } else if (tmpWatermarkLocation.Equals("Right")) {
-                tmpPosX = img.Width - letterWidth;
-                tmpPosY = (img.Height - letterHeight) / 2;
+                tmpPosX = img.Width - textWidth;
+                tmpPosY = (img.Height - textHeight) / 2;
             } else if (tmpWatermarkLocation.Equals("BottomLeft")) {
                 tmpPosX = 0;
-                tmpPosY = img.Height - letterHeight;
+                tmpPosY = img.Height - textHeight;
             } else if (tmpWatermarkLocation.Equals("Bottom")) {
-                tmpPosX = (img.Width - letterWidth) / 2;
-                tmpPosY = img.Height - letterHeight;
+                tmpPosX = (img.Width - textWidth) / 2;
+                tmpPosY = img.Height - textHeight;
             } else if (tmpWatermarkLocation.Equals("BottomRight")) {
-                tmpPosX = img.Width - letterWidth;
-                tmpPosY = img.Height - letterHeight;
+                tmpPosX = img.Width - textWidth;
+                tmpPosY = img.Height - textHeight;
             }
 
             // The offsets are added after anchoring, so they shift the text from the chosen
             // anchor. Negative values move it left or up.
-            tmpPosX += txtOffsetX;
-            tmpPosY += txtOffsetY;
+            tmpPosX += offsetX;
+            tmpPosY += offsetY;
             
             // The output is a new bitmap of the same size, and the input image is only read.
             modifiedImage = new Bitmap(img.Width, img.Height);
@@ -252,8 +252,8 @@ namespace PrintFileName {
             if (tmpWatermarkLocation.Equals("Tile")) {
                 // Tiling steps by the text size from the top-left corner until it passes the
                 // image edge; the last row and column may be cut off. The offsets do not apply.
-                for (int tileX = 0; tileX < img.Width; tileX += letterWidth)
-                    for (int tileY = 0; tileY < img.Height; tileY += letterHeight)
+                for (int tileX = 0; tileX < img.Width; tileX += textWidth)
+                    for (int tileY = 0; tileY < img.Height; tileY += textHeight)
                         G.DrawString(txt, tmpFont, brush, new PointF(tileX, tileY));
             } else {
                 G.DrawString(txt, tmpFont, brush, new PointF(tmpPosX, tmpPosY));
