@@ -178,7 +178,7 @@ namespace PrintEXIF
 		{
 			// One sample line in the chosen format, e.g. "<name>\t: <value>" gives "Model: Camera".
 			// Tabs are dropped here, as the real tab stop depends on the chosen fields' names.
-			string Watermark2 = this.txtFormat.Text.Replace("<name>", "Model").Replace("<value>", "Camera").Replace("\t", "");
+			string sampleText = this.txtFormat.Text.Replace("<name>", "Model").Replace("<value>", "Camera").Replace("\t", "");
 
 			// The alpha comes from the track bar (1..100) and replaces the top byte of the picked
 			// colour, as in Execute.
@@ -207,11 +207,11 @@ namespace PrintEXIF
 			// the preview keeps its previous image.
 			if (oneFont==null)  return;
 
-			SizeF textSize = andaSurface.MeasureString(Watermark2, oneFont , int.MaxValue);
+			SizeF textSize = andaSurface.MeasureString(sampleText, oneFont , int.MaxValue);
 
 			SolidBrush oneBrush =new SolidBrush(newColor);
 
-			andaSurface.DrawString(Watermark2, oneFont, oneBrush, (int)((width-textSize.Width)/2), (int)((height-textSize.Height)/2));
+			andaSurface.DrawString(sampleText, oneFont, oneBrush, (int)((width-textSize.Width)/2), (int)((height-textSize.Height)/2));
 
 			this.pbPreview.Image =  andaCanvasImage;
 

@@ -284,11 +284,10 @@ namespace PrintEXIF
             if ((bool)parameters[12].GetValue())
                 style |= FontStyle.Strikeout;
 
-            Font font = new Font(parameters[5].GetValue().ToString(),
+            return new Font(parameters[5].GetValue().ToString(),
                 (float)parameters[6].GetValue(), style,
                 GraphicsUnit.Point,
                 (byte)parameters[7].GetValue(), (bool)parameters[8].GetValue());
-            return font;
         }
 
         public override bool Execute(Image img, FileInfo fi, Parameter[] parameters, out Image modifiedImage, out string Message)

@@ -220,13 +220,12 @@ namespace TextWatermark
             if ((bool)parameters[11].GetValue()) fontStyle |= FontStyle.Underline;
             if ((bool)parameters[12].GetValue()) fontStyle |= FontStyle.Strikeout;
 
-            Font font = new Font(parameters[5].GetValue().ToString(), //Font Name
+            return new Font(parameters[5].GetValue().ToString(), //Font Name
                 (float)parameters[6].GetValue(),                      //Font Size
                 fontStyle,                                            //Font Style
                 GraphicsUnit.Point,
                 (Byte)parameters[7].GetValue(),                       //Font charset
                 (bool)parameters[8].GetValue());                      //Font Vertical
-            return font;
         }
 
         public override string ToString()
@@ -343,18 +342,18 @@ namespace TextWatermark
             // edge; the last row and column may be cut off. Border and offset do not apply here.
             if (watermarkLocation.Equals("Tile"))
             {
-                for (int tmpX = 0; tmpX < img.Width; tmpX += watermarkImage.Width)
+                for (int tileX = 0; tileX < img.Width; tileX += watermarkImage.Width)
                 {
-                    for (int tmpY = 0; tmpY < img.Height; tmpY += watermarkImage.Height)
+                    for (int tileY = 0; tileY < img.Height; tileY += watermarkImage.Height)
                     {
                         // Each tile rotates around its own box centre. The rotation and
                         // translation are undone in reverse order so the next tile starts from an
                         // untransformed Graphics.
-                        modifiedImgGraphics.TranslateTransform(tmpX + watermarkImage.Width / 2, tmpY + watermarkImage.Height / 2);
+                        modifiedImgGraphics.TranslateTransform(tileX + watermarkImage.Width / 2, tileY + watermarkImage.Height / 2);
                         modifiedImgGraphics.RotateTransform(rotation);
                         modifiedImgGraphics.DrawString(watermarkText, font, semiTransBrush, new PointF(-watermarkImage.Width / 2, -watermarkImage.Height / 2));
                         modifiedImgGraphics.RotateTransform(-rotation);
-                        modifiedImgGraphics.TranslateTransform(-(tmpX + watermarkImage.Width / 2), -(tmpY + watermarkImage.Height / 2));
+                        modifiedImgGraphics.TranslateTransform(-(tileX + watermarkImage.Width / 2), -(tileY + watermarkImage.Height / 2));
                     }
                 }
             }
