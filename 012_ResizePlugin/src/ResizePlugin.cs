@@ -67,7 +67,7 @@ namespace ResizePlugin
             string val = ((string)parameters[1].GetValue()).Trim();
             bool isForRatio = false;
             float value;
-            bool isvalid = true; ;
+            bool isvalid = true;
             if (maintainAsRatio)
             {
                 if (val.EndsWith("%"))
@@ -206,11 +206,11 @@ namespace ResizePlugin
 
             // get parameters
             bool maintainAspectRatio = (bool)parameters[0].GetValue();
-            string siz = ((Object)parameters[1].GetValue()).ToString().Trim();
+            string siz = parameters[1].GetValue().ToString().Trim();
             float temp;
-            int meanVal;
+            int longerSide;
             // The longer of the two sides, used as the base for a percentage in aspect mode.
-            meanVal = img.Height > img.Width ? img.Height : img.Width;
+            longerSide = img.Height > img.Width ? img.Height : img.Width;
             if (maintainAspectRatio)
             {
                 if (siz.EndsWith("%"))
@@ -219,8 +219,8 @@ namespace ResizePlugin
                     if (!float.TryParse(siz, out temp))
                         throw new Exception("Invalid parameter");
                     // A percentage scales the longer side, truncated to int. For example, 800x600
-                    // at "50%" gives meanVal 400, ratio 0.5 and output 400x300.
-                    meanVal = (int)(meanVal * temp / 100.0f);
+                    // at "50%" gives longerSide 400, ratio 0.5 and output 400x300.
+                    longerSide = (int)(longerSide * temp / 100.0f);
                 }
                 else
                 {
@@ -228,21 +228,21 @@ namespace ResizePlugin
                         throw new Exception("Invalid parameter");
                     // A plain number is the new longer side in pixels. "400" on a 600x800 image
                     // gives height 400 and width 300.
-                    meanVal = (int)temp;
+                    longerSide = (int)temp;
                 }
                 float aspectRatio;
                 // Square images take the width branch. Both branches give the same result for
                 // them.
                 if (img.Height > img.Width)
                 {
-                    aspectRatio = (float)meanVal / (float)img.Height;
-                    y = meanVal;
+                    aspectRatio = (float)longerSide / (float)img.Height;
+                    y = longerSide;
                     x = (int)((float)img.Width * aspectRatio);
                 }
                 else
                 {
-                    aspectRatio = (float)meanVal / (float)img.Width;
-                    x = meanVal;
+                    aspectRatio = (float)longerSide / (float)img.Width;
+                    x = longerSide;
                     y = (int)((float)img.Height * aspectRatio);
                 }
             }
@@ -265,7 +265,7 @@ namespace ResizePlugin
                     // Fractional pixel input is truncated, so "400.9" gives 400.
                     x = (int)temp;
                 }
-                siz = ((Object)parameters[2].GetValue()).ToString().Trim();
+                siz = parameters[2].GetValue().ToString().Trim();
                 if (siz.EndsWith("%"))
                 {
                     siz = siz.Replace("%", "");
