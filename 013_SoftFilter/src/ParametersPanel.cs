@@ -18,7 +18,7 @@ namespace SoftFilter
 			// Set parameter value to default parameters
 			parameterOKMethod();
 			Bitmap bmp = null;
-			bool b = false;
+			bool imgLoaded = false;
 			if (previewImg != null) {
 				try {
 					// Scales the image to fit 200x200 with its aspect kept and centres it; a
@@ -39,12 +39,12 @@ namespace SoftFilter
 					}
 					g.Dispose();
 					loadImg.Dispose();
-					b = true;
+					imgLoaded = true;
 				} catch (Exception) {}
 			}
 			
 			// No file, or any failure to load or scale it, falls back to the resource image.
-			if (!b) {
+			if (!imgLoaded) {
 				System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ParametersPanel));			
 				bmp = (Bitmap)resources.GetObject("pbPreview.Image");
 			}

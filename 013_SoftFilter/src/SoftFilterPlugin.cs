@@ -137,8 +137,8 @@ namespace SoftFilter
             kernelSum = 0.0;
             for (int i = 0; i < kernelWidth; i++)
             {
-                double sigma = (kernelWidth - 1.0) / 2.0;
-                Kernel[i] = (1 / (Math.Sqrt(2 * Math.PI * radius)) * (Math.Pow(Math.E, -1 * (sigma - i) * (sigma - i) / (2 * radius * radius))));
+                double mean = (kernelWidth - 1.0) / 2.0;
+                Kernel[i] = (1 / (Math.Sqrt(2 * Math.PI * radius)) * (Math.Pow(Math.E, -1 * (mean - i) * (mean - i) / (2 * radius * radius))));
                 // Results are divided by kernelSum, less the taps that fall outside the image, so
                 // the weights total 1 and the constant factor before the exponential has no effect.
                 kernelSum += Kernel[i];
