@@ -53,7 +53,7 @@ namespace UnsharpMask
         {
             Plugin.Parameter[] parameters = new Parameter[]{
                 new Parameter(typeof(double), "Amount", (double)trackBar1.Value),
-                new Parameter(typeof(double), "Radius", (double)Math.Round(Math.Pow(2, ((float)trackBar2.Value / (float)100) - 3.32), 1)),
+                new Parameter(typeof(double), "Radius", Math.Round(Math.Pow(2, ((float)trackBar2.Value / (float)100) - 3.32), 1)),
                 new Parameter(typeof(double), "Threshold", (double)trackBar3.Value)
             };
             Image modified;

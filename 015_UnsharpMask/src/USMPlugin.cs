@@ -38,7 +38,7 @@ namespace UnsharpMask
         {
             return new Plugin.Parameter[]{
             new Plugin.Parameter(typeof(double), "Amount", (double)this.parametersPanel.trackBar1.Value),
-            new Plugin.Parameter(typeof(double), "Radius", (double)Math.Round(Math.Pow(2, ((float)this.parametersPanel.trackBar2.Value / (float)100) - 3.32), 1)),
+            new Plugin.Parameter(typeof(double), "Radius", Math.Round(Math.Pow(2, ((float)this.parametersPanel.trackBar2.Value / (float)100) - 3.32), 1)),
             new Plugin.Parameter(typeof(double), "Threshold", (double)this.parametersPanel.trackBar3.Value)
             };
         }

@@ -171,8 +171,8 @@ namespace Vignette
             float RealRadius = MaxRadius;
 
             //Calculate center
-            int CenterX = (int)(img.Width / 2);
-            int CenterY = (int)(img.Height / 2);
+            int CenterX = img.Width / 2;
+            int CenterY = img.Height / 2;
 
 
             Graphics G = Graphics.FromImage(modifiedImage);
